@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class CameraSlider : MonoBehaviour{
+    public UIDraggableCamera draggableCamera;
+    public UIScrollBar scrollBar;
+    public float dragFactor = 100f;
+    private float _oldValue;
+	
+    void Start(){
+        if (scrollBar != null){
+            UIScrollBar.OnScrollBarChange onChange = new UIScrollBar.OnScrollBarChange(this.OnChange);
+            scrollBar.onChange += onChange;
+
+            _oldValue = scrollBar.scrollValue;
+        }
+    }
+
+    void OnChange(UIScrollBar sb){
+        if (draggableCamera != null){
+            float change = sb.scrollValue - _oldValue;
+            draggableCamera.Drag(new Vector2(0, change * dragFactor));
+            _oldValue = sb.scrollValue;
+        }
+    }
+}

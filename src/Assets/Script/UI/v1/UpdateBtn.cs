@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UpdateBtn : MonoBehaviour {
+
+    void OnClick()
+    {
+        InitController.GetInstance().OnGoToAppStore();
+    }
+}
