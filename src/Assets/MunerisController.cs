@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Muneris.Facebook;
 
-using MiniJSON;
 
 public class MunerisController: MonoBehaviour
 {
@@ -197,7 +196,7 @@ public class MunerisController: MonoBehaviour
 			while (appEvents.Count > 0)
 			{	
 				while (reportEventsWaitFrames && (
-						currentGameState == GameController.gameState.boot ||
+						currentGameState == GameController.gameState.startMenu ||
 						currentGameState == GameController.gameState.opening ||
 						currentGameState == GameController.gameState.playing ||
 						currentGameState == GameController.gameState.characterStore ||
@@ -217,7 +216,7 @@ public class MunerisController: MonoBehaviour
 			while (appEventParams.Count > 0)
 			{
 				while (reportEventsWaitFrames && (
-						currentGameState == GameController.gameState.boot ||
+						currentGameState == GameController.gameState.startMenu ||
 						currentGameState == GameController.gameState.opening ||
 						currentGameState == GameController.gameState.playing ||
 						currentGameState == GameController.gameState.characterStore ||
@@ -259,7 +258,7 @@ public class MunerisController: MonoBehaviour
 		}
 		else if (gameState == GameController.gameState.pauseMenu)
 			AttemptShowPromo("promo3");
-			if(gameState == GameController.gameState.boot && (lastgameState == GameController.gameState.pauseMenu ||
+			if(gameState == GameController.gameState.startMenu && (lastgameState == GameController.gameState.pauseMenu ||
 				lastgameState == GameController.gameState.gameOver))
 			{
 				sf++;

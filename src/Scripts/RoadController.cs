@@ -191,7 +191,7 @@ public class RoadController : MonoBehaviour
 
 	void onGameStateChanged (GameController.gameState gs_old, GameController.gameState gs)
 	{
-		if (gs == GameController.gameState.readyToPlay)
+		if (gs == GameController.gameState.startMenu)
         {
 			_newThemeRespite = 0;
 			reset();

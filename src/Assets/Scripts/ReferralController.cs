@@ -79,7 +79,7 @@ public class ReferralController : MonoBehaviour , Muneris.IMunerisCallback , IFa
 	// Update is called once per frame
 	void Update () {
 		if (!WasThereConnection && IsThereConnection || d_test) {
-			if (GameController.GetInstance().currentGameState == GameController.GameState.INITIAL ){
+			if (GameController.GetInstance().currentGameState == GameController.gameState.startMenu ){
 				checkReferral ();
 			}
 		}

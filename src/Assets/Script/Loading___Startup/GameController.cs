@@ -1056,7 +1056,7 @@ public class GameController : MonoBehaviour {
             _StarSegmentLevel = 0;
             numStumbles++;
             if (checkStamina) {
-                _CurrentStamina = Mathf.Clamp(_CurrentStamina - GlobalSettings.GetInstance().StaminaPerGame * GlobalSettings.GetInstance().staminaPenaltyOnStumble, 0, _CurrentStamina);
+                _CurrentStamina = Mathf.Clamp(_CurrentStamina - GlobalSettings.GetInstance().staminaPerGame * GlobalSettings.GetInstance().staminaPenaltyOnStumble, 0, _CurrentStamina);
             }
         }
     }

@@ -51,8 +51,3 @@ public class MunerisCallback : Muneris.AppEvent.IAppEventCallback, IMunerisCallb
         MenuController.ShowPopUP(textMessage.GetText("<o>  <o>"));
     }
 }
-public class AppEventParams
-{
-    public string name;
-    public Hashtable param;
-}

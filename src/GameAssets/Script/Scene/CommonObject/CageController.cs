@@ -44,7 +44,7 @@ public class CageController : MonoBehaviour
 
     void HandleGameControllerOnGameStateChanged(GameController.gameState arg1, GameController.gameState arg2)
     {
-        if (arg1 == GameController.gameState.title && 
+        if (arg1 == GameController.gameState.startMenu && 
             arg2 != GameController.gameState.opening)
         {
             audio.volume = 0;
@@ -52,7 +52,7 @@ public class CageController : MonoBehaviour
             
         }
 
-        if (arg2 == GameController.gameState.title)
+        if (arg2 == GameController.gameState.startMenu)
         {
             audio.volume = _globalAudioVolume;
             audio_player.volume = _globalAudioVolume;

@@ -195,7 +195,7 @@ public class AudioController : MonoBehaviour
 
             }
         }
-        if (currentGameState == GameController.gameState.title)
+        if (currentGameState == GameController.gameState.startMenu)
         {
             _musicLerp = menuMusicLerp;
 

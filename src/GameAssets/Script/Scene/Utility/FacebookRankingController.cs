@@ -92,7 +92,7 @@ public class FacebookRankingController : MonoBehaviour, Muneris.Facebook.IFacebo
 		 {
 			Init();
 		 }
-		 else if (newState == GameController.gameState.title)
+		 else if (newState == GameController.gameState.startMenu)
 		 {
 			 resetFBFDScore();
 		 }
