@@ -1,0 +1,187 @@
+// Stand-in for the Unity player: loads a scene, runs frames at 30 per second of game time and carries out the
+// player's commands (the same interpreter drives the tests in process).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public class GamePlayer
+{
+	public const float FrameTime = 1f / 30f;
+	private readonly TextWriter _out;
+
+	public bool Quit { get; private set; }
+
+	public GamePlayer(TextWriter output)
+	{
+		_out = output;
+	}
+
+	public void Start(string scene, int seed, string dataFolder)
+	{
+		Engine.Reset(dataFolder);
+		Engine.Seed(seed);
+		Engine.Output = Print;
+		Engine.SceneLoader = LoadScene;
+		LoadScene(scene);
+		Step(1);
+	}
+
+	void Print(string line)
+	{
+		_out.WriteLine(line);
+		_out.Flush();
+	}
+
+	void LoadScene(string scene)
+	{
+		Type t = typeof(GameController).Assembly.GetTypes().FirstOrDefault(x => x.Name == scene && x.GetMethod("Load", BindingFlags.Public | BindingFlags.Static) != null);
+		if (t == null) {
+			Print("error: no scene " + scene);
+			Quit = true;
+			return;
+		}
+		Engine.SetLoadedLevel(scene);
+		t.GetMethod("Load", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+	}
+
+	public void Step(int frames)
+	{
+		for (int i = 0; i < frames && !Quit; i++) {
+			Engine.Step(FrameTime);
+			if (Engine.QuitRequested) Quit = true;
+		}
+	}
+
+	// Runs one command line; returns its own printed answer lines (show) through the output as well.
+	public void Run(string line)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || Quit) return;
+		string rest = w.Length > 2 ? string.Join(" ", w.Skip(2)) : null;
+		try {
+			switch (w[0]) {
+			case "wait": Step((int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / FrameTime)); break;
+			case "click": Send(w[1], "OnClick", null); break;
+			case "press": Send(w[1], "OnPress", true); Send(w[1], "OnPress", false); break;
+			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Step(1); break;
+			case "swipe": Engine.Swipe(w[1]); Step(3); break;
+			case "submit": Submit(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : ""); break;
+			case "alert": EtceteraAndroid.PressAlertButton(string.Join(" ", w.Skip(1))); Step(1); break;
+			case "gui": Engine.PressGuiButton(string.Join(" ", w.Skip(1))); Step(1); break;
+			case "pause": Engine.SetPause(w[1] == "on"); Step(1); break;
+			case "focus": Engine.SetFocus(w[1] == "on"); Step(1); break;
+			case "menu": Menu(w[1], string.Join(" ", w.Skip(2))); break;
+			case "send": SendCheat(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+			case "show": Show(); break;
+			case "quit": Quit = true; break;
+			default: Print("unknown command: " + w[0]); break;
+			}
+		} catch (Exception e) {
+			Print("error: " + w[0] + ": " + (e.InnerException ?? e).Message);
+		}
+	}
+
+	GameObject Find(string name)
+	{
+		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		if (go == null) Print("no active object " + name);
+		return go;
+	}
+
+	void Send(string name, string method, object arg)
+	{
+		GameObject go = Find(name);
+		if (go == null) return;
+		if (arg == null) go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+		else go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
+		Step(1);
+	}
+
+	void Submit(string name, string text)
+	{
+		GameObject go = Find(name);
+		if (go == null) return;
+		UILabel label = go.GetComponent<UILabel>() ?? go.GetComponentInChildren<UILabel>();
+		label.text = text;
+		for (Transform n = go.transform; n != null; n = n.parent) {
+			if (n.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnSubmit", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) != null)) {
+				n.gameObject.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
+				break;
+			}
+		}
+		Step(1);
+	}
+
+	void Menu(string name, string item)
+	{
+		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name);
+		if (go == null) { Print("no object " + name); return; }
+		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
+			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)) {
+				ContextMenu cm = m.GetCustomAttribute<ContextMenu>();
+				if (cm != null && cm.menuItem == item) {
+					m.Invoke(c, null);
+					Step(1);
+					return;
+				}
+			}
+		}
+		Print("no menu " + item + " on " + name);
+	}
+
+	void SendCheat(string name, string method, string arg)
+	{
+		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name);
+		if (go == null) { Print("no object " + name); return; }
+		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
+			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+			if (m == null) continue;
+			object[] args = arg == null ? null : new object[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+			m.Invoke(c, args);
+			Step(1);
+			return;
+		}
+		Print("no method " + method + " on " + name);
+	}
+
+	static object Convert(string arg, Type t)
+	{
+		if (t.IsEnum) return Enum.Parse(t, arg, true);
+		return System.Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
+	}
+
+	static string PathOf(Transform t)
+	{
+		string p = t.name;
+		for (Transform n = t.parent; n != null; n = n.parent) p = n.name + "/" + p;
+		return p;
+	}
+
+	void Show()
+	{
+		GameController gc = GameController.GetInstance();
+		MenuController mc = MenuController.GetInstance();
+		Print("state: " + gc.currentGameState);
+		Print("view: " + mc.currentView + ", top view: " + mc.GetTopView());
+		Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
+			gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
+		Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);
+		foreach (GameObject go in Engine.AllGameObjects().Where(g => g.activeInHierarchy)) {
+			foreach (UILabel l in go.GetComponents<UILabel>())
+				if (l.enabled) Print("label " + PathOf(go.transform) + ": " + l.text);
+			foreach (UISprite s in go.GetComponents<UISprite>())
+				if (s.enabled) Print("sprite " + PathOf(go.transform) + ": " + s.spriteName);
+			foreach (UISlider s in go.GetComponents<UISlider>())
+				Print("slider " + PathOf(go.transform) + ": " + s.sliderValue.ToString(CultureInfo.InvariantCulture));
+		}
+	}
+
+	static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(o);
+	}
+}
