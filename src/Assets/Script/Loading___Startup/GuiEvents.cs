@@ -1,0 +1,40 @@
+// The events the screens' buttons send to GameController.guiEvent.
+public class GuiEvents
+{
+	[System.Serializable]
+	public enum GuiEventType
+	{
+		AddEnergy,
+		Restart,
+		TapToStart,
+		Continue,
+		MissionReport,
+		CharStoreToStart,
+		MainMenu,
+		Pause,
+		Resume,
+		Unpause,
+		Options,
+		Mission,
+		Privacy,
+		Store,
+		IAP,
+		GameOver,
+		Stats,
+		PostScoreFB,
+		CharacterStore,
+		LeaderBoard,
+		Ranking,
+		FBRanking,
+		ToPreviousState,
+		DailyBonus,
+		BackMenuFromCharacterStore,
+		BackMenuFromGameOver,
+		LikeFacebook,
+		Referral,
+		RemoveView,
+		IAPPopup,
+		IAPPop,
+		Poke
+	}
+}

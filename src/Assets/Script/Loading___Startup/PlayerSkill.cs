@@ -1,0 +1,6 @@
+// A character's special skill (PlayerController.skill).
+[System.Serializable]
+public enum PlayerSkill
+{
+	Magnet
+}

@@ -1,0 +1,5 @@
+// The promotions PromotionController offers (it names none yet).
+[System.Serializable]
+public class PromotionClass
+{
+}

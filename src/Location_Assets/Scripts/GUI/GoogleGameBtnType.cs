@@ -1,0 +1,8 @@
+// The Google Play Games buttons (GoogleGameBtn -> GoogleGameController.clickedBtn).
+[System.Serializable]
+public enum GoogleGameBtnType
+{
+	Login,
+	LeaderBoard,
+	Achievement
+}
