@@ -654,7 +654,7 @@ public class RoadController : MonoBehaviour
 
 		#region Handle Convert
 		if (cellType >= RoadCell.cellType.I_Tile &&
-			cellType <= RoadCell.cellType.I_Tile_Wide_R &&
+			cellType <= RoadCell.cellType.I_Tile_Half_Wide_R &&
 			cellType != RoadCell.cellType.L_Tile)
 		{
 			if (_numITileConvert > 0)

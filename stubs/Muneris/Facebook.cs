@@ -29,6 +29,14 @@ namespace Muneris.Facebook
 			global::Muneris.Muneris.Dispatch<IFacebookDialogCallback>(c =>
 				c.OnFacebookDialogRespond(new Hashtable(), new Hashtable(), null));
 		}
+
+		// Nobody is signed in to Facebook here: a graph request answers with a FacebookApiException.
+		public static void CallApi(string graphPath, Hashtable parameters)
+		{
+			global::Muneris.Muneris.Print("facebook api: " + graphPath);
+			global::Muneris.Muneris.Dispatch<IFacebookApiCallback>(c =>
+				c.OnFacebookApiRespond(null, new Hashtable(), new FacebookApiException()));
+		}
 	}
 
 	public class FacebookApiException : Exception

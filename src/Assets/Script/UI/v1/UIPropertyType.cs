@@ -1,5 +1,10 @@
-// The properties MenuController publishes to UIPropertySprite/UIPropertySilder (no line names one yet).
+// The properties MenuController publishes to UIPropertySprite (strings) and UIPropertySilder (floats).
 [System.Serializable]
 public enum UIPropertyType
 {
+	Stamina,
+	MaxStamina,
+	CoinsToNextStarSegment,
+	ComboBonusRequirement,
+	CurrentCharacter
 }
