@@ -92,12 +92,36 @@ namespace UnityEngine {
 					if (needed != null && needed != componentType && GetComponent(needed) == null)
 						AddComponent(needed);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			if (c is MonoBehaviour)
+				InitSerializedFields(c, 0);
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			Engine.RegisterComponent(c);
 			if (activeInHierarchy)
 				Engine.ActivateComponent(c);
 			return c;
+		}
+
+		// As the inspector does for a new script: a public string, array, list or [Serializable] class field is never null.
+		static void InitSerializedFields(object o, int depth) {
+			if (depth > 7)
+				return;
+			foreach (System.Reflection.FieldInfo f in o.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)) {
+				if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), true) || f.GetValue(o) != null)
+					continue;
+				Type t = f.FieldType;
+				if (t == typeof(string))
+					f.SetValue(o, string.Empty);
+				else if (t.IsArray && t.GetArrayRank() == 1)
+					f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(o, Activator.CreateInstance(t));
+				else if (t.IsClass && t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System")) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null) {
+					object v = Activator.CreateInstance(t);
+					InitSerializedFields(v, depth + 1);
+					f.SetValue(o, v);
+				}
+			}
 		}
 
 		public T GetComponent<T>() {
