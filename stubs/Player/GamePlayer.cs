@@ -26,7 +26,7 @@ public class GamePlayer
 		Engine.Seed(seed);
 		Engine.Output = Print;
 		Engine.SceneLoader = LoadScene;
-		LoadScene(scene);
+		Application.LoadLevel(scene);
 		Step(1);
 	}
 
@@ -44,7 +44,6 @@ public class GamePlayer
 			Quit = true;
 			return;
 		}
-		Engine.SetLoadedLevel(scene);
 		t.GetMethod("Load", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
 	}
 

@@ -386,6 +386,8 @@ public class PlayerController : MonoBehaviour
 		{
 			float before = _progress;
 			float after = Mathf.Min(1f, _progress + remaining);
+			if (after <= before && before < 1f)
+				break;			// too small a step to move in float precision
 			remaining -= after - before;
 
 			_progress = after;
