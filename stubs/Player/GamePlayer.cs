@@ -23,6 +23,9 @@ public class GamePlayer
 	public void Start(string scene, int seed, string dataFolder)
 	{
 		Engine.Reset(dataFolder);
+		Muneris.Muneris.ResetStandIn();
+		EtceteraAndroid.ResetStandIn();
+		PlayGameServices.ResetStandIn();
 		Engine.Seed(seed);
 		Engine.Output = Print;
 		Engine.SceneLoader = LoadScene;

@@ -116,7 +116,7 @@ namespace UnityEngine {
 					f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 					f.SetValue(o, Activator.CreateInstance(t));
-				else if (t.IsClass && t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System")) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null) {
+				else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null) {
 					object v = Activator.CreateInstance(t);
 					InitSerializedFields(v, depth + 1);
 					f.SetValue(o, v);
