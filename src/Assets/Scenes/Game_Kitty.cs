@@ -47,7 +47,21 @@ public static partial class Game_Kitty
 		Characters();
 		Ui();
 		Services();
+		RunScene();
+		ScreensScene();
+		StoreScene();
+		MissionsScene();
+		ServicesScene();
+		RestScene();
 	}
+
+	// Each issue's part of the scene, in its own file (Game_Kitty.<Part>.cs).
+	static partial void RunScene();
+	static partial void ScreensScene();
+	static partial void StoreScene();
+	static partial void MissionsScene();
+	static partial void ServicesScene();
+	static partial void RestScene();
 
 	// The one GameCharSceneInfo, keyed by the AppConfig's bundle id.
 	static GameCharSceneInfo SceneInfo()
