@@ -87,11 +87,23 @@ public class GamePlayer
 		}
 	}
 
+	// As NGUI's camera, a tap hits the front-most: an object of the top overlay view before those beneath it.
 	GameObject Find(string name)
 	{
-		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		GameObject[] found = Engine.AllGameObjects().Where(g => g.name == name && g.activeInHierarchy).ToArray();
+		GameObject go = found.FirstOrDefault(InTopView) ?? found.FirstOrDefault();
 		if (go == null) Print("no active object " + name);
 		return go;
+	}
+
+	static bool InTopView(GameObject go)
+	{
+		UIViewType top = MenuController.GetInstance() == null ? UIViewType.None : MenuController.GetInstance().GetTopView();
+		for (Transform n = go.transform; n != null; n = n.parent) {
+			UIViewComponent view = n.GetComponent<UIViewComponent>();
+			if (view != null) return view.belongsView.Contains(top);
+		}
+		return false;
 	}
 
 	void Send(string name, string method, object arg)
@@ -140,7 +152,7 @@ public class GamePlayer
 		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name);
 		if (go == null) { Print("no object " + name); return; }
 		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
-			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
 			if (m == null) continue;
 			object[] args = arg == null ? null : new object[] { Convert(arg, m.GetParameters()[0].ParameterType) };
 			m.Invoke(c, args);
@@ -153,6 +165,7 @@ public class GamePlayer
 	static object Convert(string arg, Type t)
 	{
 		if (t.IsEnum) return Enum.Parse(t, arg, true);
+		if (typeof(Component).IsAssignableFrom(t)) return Engine.AllGameObjects().First(g => g.name == arg).GetComponent(t);
 		return System.Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
 	}
 

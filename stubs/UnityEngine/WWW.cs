@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine (the Unity engine): WWW, a real HTTP GET through HttpClient (which honours http_proxy); a coroutine that yields it waits until it is done. Not the real engine.
 using System;
+using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -8,6 +10,7 @@ using System.Threading.Tasks;
 namespace UnityEngine {
 	public sealed class WWW : IDisposable {
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		static readonly Dictionary<string, HttpClient> s_Proxied = new Dictionary<string, HttpClient>();
 
 		readonly string m_Url;
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
@@ -22,7 +25,7 @@ namespace UnityEngine {
 
 		async Task Fetch() {
 			try {
-				using (HttpResponseMessage response = await s_Client.GetAsync(m_Url, m_Cancel.Token).ConfigureAwait(false)) {
+				using (HttpResponseMessage response = await Client().GetAsync(m_Url, m_Cancel.Token).ConfigureAwait(false)) {
 					byte[] body = await response.Content.ReadAsByteArrayAsync(m_Cancel.Token).ConfigureAwait(false);
 					if (!response.IsSuccessStatusCode)
 						m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -36,6 +39,19 @@ namespace UnityEngine {
 				m_Bytes = new byte[0];
 			} finally {
 				m_Done = true;
+			}
+		}
+
+		// http_proxy is read at each request, so a proxy set while the game runs is honoured from then on.
+		static HttpClient Client() {
+			string proxy = Environment.GetEnvironmentVariable("http_proxy");
+			if (string.IsNullOrEmpty(proxy))
+				return s_Client;
+			lock (s_Proxied) {
+				HttpClient client;
+				if (!s_Proxied.TryGetValue(proxy, out client))
+					s_Proxied[proxy] = client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy(proxy) }) { Timeout = TimeSpan.FromSeconds(30) };
+				return client;
 			}
 		}
 

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 // Drives the player's command interpreter in process on the real scene, with its own data folder and a fixed seed.
@@ -31,6 +33,19 @@ public sealed class Play
 		int start = _out.GetStringBuilder().Length;
 		foreach (string c in commands)
 			Player.Run(c);
+		return _out.ToString().Substring(start);
+	}
+
+	// Runs the game until DONE holds of what it printed meanwhile, for at most ten seconds: a WWW answers in real
+	// time, not in game time.
+	public string RunUntil(Func<string, bool> done)
+	{
+		int start = _out.GetStringBuilder().Length;
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done(_out.ToString().Substring(start)) && clock.Elapsed.TotalSeconds < 10) {
+			Player.Run("wait 0.1");
+			Thread.Sleep(20);
+		}
 		return _out.ToString().Substring(start);
 	}
 

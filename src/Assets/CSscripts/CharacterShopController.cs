@@ -256,14 +256,8 @@ public class CharacterShopController : MonoBehaviour {
 	
 	string getPriceText(string character)
 	{
-		GameCharSceneSetting setting = GameCharSceneSetting.GetGameCharSceneSetting();
-		if (setting.getBuyCharCurrencyType(character) == CurrencyType.IAP)
-		{
-			string packageId = setting.charToPackageId(character);
-			if (!string.IsNullOrEmpty(packageId) && PurchaseController.localizedPrice.ContainsKey(packageId))
-				return PurchaseController.localizedPrice[packageId];
-			return setting.getCharIAPPricing(character);
-		}
+		if (GameCharSceneSetting.GetGameCharSceneSetting().getBuyCharCurrencyType(character) == CurrencyType.IAP)
+			return PurchaseController.GetInstance().getRequiredIAPForPurchase(character);
 		return PurchaseController.GetInstance().getRequiredPriceForPurchase(character).ToString("#,##0");
 	}
 }

@@ -1669,6 +1669,8 @@ public class GameController : MonoBehaviour {
     }
 
 	private void removeListener () {
+        PurchaseController.OnMoneyReceived -= onIAPMoneyReceived;
+        PurchaseController.OnGemReceived -= onIAPGemReceived;
         RoadController.OnThemeChangeCompleted -= onThemeChangeCompleted;
         DailyBonusController.OnFinishGetBonusGift -= onFinishGetBonusGift;
         PurchaseController.OnPurchasedCharNotEnoughCoins -= onPurchaseCharNotEnoughCoins;
