@@ -12,6 +12,7 @@ public class GamePlayer
 {
 	public const float FrameTime = 1f / 30f;
 	private readonly TextWriter _out;
+	private readonly string[] _popUps = new string[2];
 
 	public bool Quit { get; private set; }
 
@@ -23,6 +24,7 @@ public class GamePlayer
 	public void Start(string scene, int seed, string dataFolder)
 	{
 		Engine.Reset(dataFolder);
+		DropDeadHandlers();
 		Muneris.Muneris.ResetStandIn();
 		EtceteraAndroid.ResetStandIn();
 		PlayGameServices.ResetStandIn();
@@ -31,6 +33,21 @@ public class GamePlayer
 		Engine.SceneLoader = LoadScene;
 		Application.LoadLevel(scene);
 		Step(1);
+	}
+
+	// A scene loaded again in the same process: the handlers that destroyed objects left on static events go, as
+	// they would with the process that held them.
+	static void DropDeadHandlers()
+	{
+		foreach (Type t in typeof(GameController).Assembly.GetTypes().Concat(typeof(Engine).Assembly.GetTypes()).Where(x => !x.ContainsGenericParameters)) {
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(x => typeof(Delegate).IsAssignableFrom(x.FieldType) && !x.IsInitOnly)) {
+				Delegate d = (Delegate)f.GetValue(null);
+				if (d == null) continue;
+				foreach (Delegate h in d.GetInvocationList())
+					if (h.Target is UnityEngine.Object && (UnityEngine.Object)h.Target == null) d = Delegate.Remove(d, h);
+				f.SetValue(null, d);
+			}
+		}
 	}
 
 	void Print(string line)
@@ -54,8 +71,25 @@ public class GamePlayer
 	{
 		for (int i = 0; i < frames && !Quit; i++) {
 			Engine.Step(FrameTime);
+			WatchPopUps();
 			if (Engine.QuitRequested) Quit = true;
 		}
+	}
+
+	// Prints each message or rating popup as it opens (or shows a new text), as a person would see it.
+	void WatchPopUps()
+	{
+		MenuController mc = MenuController.GetInstance();
+		if (mc == null) return;
+		WatchPopUp(0, mc._isPopUp, mc.ui_POPUP_label);
+		WatchPopUp(1, mc._isRatePopUp, mc.ui_RATEPOPUP_label);
+	}
+
+	void WatchPopUp(int i, bool shown, UILabel label)
+	{
+		string text = shown ? label.text : null;
+		if (text != null && text != _popUps[i]) Print("popup: " + text);
+		_popUps[i] = text;
 	}
 
 	// Runs one command line; returns its own printed answer lines (show) through the output as well.
@@ -78,6 +112,7 @@ public class GamePlayer
 			case "focus": Engine.SetFocus(w[1] == "on"); Step(1); break;
 			case "menu": Menu(w[1], string.Join(" ", w.Skip(2))); break;
 			case "send": SendCheat(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+			case "scroll": Scroll(w[1], float.Parse(w[2], CultureInfo.InvariantCulture)); break;
 			case "show": Show(); break;
 			case "quit": Quit = true; break;
 			default: Print("unknown command: " + w[0]); break;
@@ -89,7 +124,7 @@ public class GamePlayer
 
 	GameObject Find(string name)
 	{
-		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || PathOf(g.transform).EndsWith("/" + name)));
 		if (go == null) Print("no active object " + name);
 		return go;
 	}
@@ -118,6 +153,14 @@ public class GamePlayer
 		Step(1);
 	}
 
+	void Scroll(string name, float value)
+	{
+		GameObject go = Find(name);
+		if (go == null) return;
+		go.GetComponent<UIScrollBar>().scrollValue = value;
+		Step(1);
+	}
+
 	void Menu(string name, string item)
 	{
 		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name);
@@ -140,7 +183,7 @@ public class GamePlayer
 		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name);
 		if (go == null) { Print("no object " + name); return; }
 		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
-			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
 			if (m == null) continue;
 			object[] args = arg == null ? null : new object[] { Convert(arg, m.GetParameters()[0].ParameterType) };
 			m.Invoke(c, args);
@@ -169,6 +212,7 @@ public class GamePlayer
 		MenuController mc = MenuController.GetInstance();
 		Print("state: " + gc.currentGameState);
 		Print("view: " + mc.currentView + ", top view: " + mc.GetTopView());
+		Print("views on: " + string.Join(" ", Engine.AllGameObjects().Where(g => g.activeInHierarchy && g.GetComponent<UIViewComponent>() != null).Select(g => g.name)));
 		Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
 			gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
 		Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);

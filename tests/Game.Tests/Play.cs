@@ -12,7 +12,8 @@ public sealed class Play
 
 	public Play(string data = null, int seed = 1)
 	{
-		CultureInfo.CurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
+		CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Data = data ?? NewData();
 		Player = new GamePlayer(_out);
 		Player.Start("Game_Kitty", seed, Data);

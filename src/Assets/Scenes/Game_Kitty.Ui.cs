@@ -18,8 +18,8 @@ public static partial class Game_Kitty
 		_menu = _uiRoot.AddComponent<MenuController>();
 
 		_videoScreen = Object(_uiRoot, "VideoScreen");
-		_gc.guiEventVideoSet = Button(_videoScreen, E.ToPreviousState, "ShowVideoButton");
-		Button(_videoScreen, E.ToPreviousState, "NoVideoButton");
+		Button(_videoScreen, E.ToPreviousState, "ShowVideoButton");
+		_gc.guiEventVideoSet = Button(_videoScreen, E.ToPreviousState, "NoVideoButton");
 		_menu.ui_VIDEO = _videoScreen;
 
 		GameObject popup = Object(_uiRoot, "PopUp");
@@ -38,16 +38,16 @@ public static partial class Game_Kitty
 		}
 
 		GameObject title = View(UIViewType.Title, E.TapToStart, E.Store, E.Options, E.CharacterStore, E.Mission, E.LeaderBoard, E.Ranking, E.FBRanking,
-			E.DailyBonus, E.Privacy, E.LikeFacebook, E.Referral, E.IAP, E.Poke);
+			E.DailyBonus, E.Privacy, E.LikeFacebook, E.Referral, E.IAP, E.Poke, E.AddEnergy);
 		title.AddComponent<VersionNum>().uiLabel_VersionNum = Label(title, "VersionNum", "");
+		Object(title, "Update").AddComponent<UpdateBtn>();
 		View(UIViewType.Splash);
-		GameObject update = View(UIViewType.Update, E.RemoveView);
-		Object(update, "Update").AddComponent<UpdateBtn>();
+		View(UIViewType.Update, E.RemoveView);
 		View(UIViewType.AddEnergy, E.RemoveView);
 		GameObject iap = View(UIViewType.IAP);
-		BackButtonVideo back = Object(iap, "ToPreviousState").AddComponent<BackButtonVideo>();
+		BackButtonVideo back = Object(iap, "IAPPop").AddComponent<BackButtonVideo>();
 		back.gameObject.AddComponent<AudioSource>();
-		back.guiEventType = E.ToPreviousState;
+		back.guiEventType = E.IAPPop;
 		back.thisUIItem = iap;
 		back.thisUIItemButton1 = _videoScreen.transform.GetChild(0).gameObject;
 		back.thisUIItemButton2 = _videoScreen.transform.GetChild(1).gameObject;
@@ -68,7 +68,7 @@ public static partial class Game_Kitty
 		View(UIViewType.Missions, E.MainMenu);
 		View(UIViewType.Store, E.MainMenu, E.IAP);
 		View(UIViewType.MissionReport, E.Restart, E.MainMenu, E.GameOver);
-		GameObject gameOver = View(UIViewType.GameOver, E.Restart, E.BackMenuFromGameOver, E.PostScoreFB);
+		GameObject gameOver = View(UIViewType.GameOver, E.Restart, E.BackMenuFromGameOver, E.PostScoreFB, E.IAP);
 		_gc.gameoverDeathReason = Label(gameOver, "DeathReason", "");
 		_gc.gameOverDeathPic = Sprite(gameOver, "DeathPic", "");
 		View(UIViewType.Stats, E.Options);

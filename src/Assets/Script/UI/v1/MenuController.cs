@@ -32,12 +32,12 @@ public class MenuController : MonoBehaviour {
 	
 	public bool _isPopUp
 	{
-		get { return ui_POPUP != null && ui_POPUP.activeSelf; }
+		get { return ui_POPUP.activeSelf; }
 	}
 	
 	public bool _isRatePopUp
 	{
-		get { return ui_RATEPOPUP != null && ui_RATEPOPUP.activeSelf; }
+		get { return ui_RATEPOPUP.activeSelf; }
 	}
 	
 	static public MenuController GetInstance()
@@ -49,9 +49,9 @@ public class MenuController : MonoBehaviour {
 	{
 		_Instance = this;
 		
-		if (ui_POPUP != null) ui_POPUP.SetActive(false);
-		if (ui_RATEPOPUP != null) ui_RATEPOPUP.SetActive(false);
-		if (ui_VIDEO != null) ui_VIDEO.SetActive(false);
+		ui_POPUP.SetActive(false);
+		ui_RATEPOPUP.SetActive(false);
+		ui_VIDEO.SetActive(false);
 		
 		initProperties();
 		addListeners();
@@ -66,18 +66,7 @@ public class MenuController : MonoBehaviour {
 	void Start()
 	{
 		refreshProperties();
-		
-		GameController gc = GameController.GetInstance();
-		if (gc != null)
-		{
-			// the popup and the video screen GameController knows, when not set here
-			if (ui_POPUP == null && gc.UIPopUpbtn != null)
-				ui_POPUP = gc.UIPopUpbtn.thisButtonObj;
-			if (ui_VIDEO == null && gc.guiEventVideoSet != null)
-				ui_VIDEO = gc.guiEventVideoSet.VideoScreen;
-			
-			changeView(getViewOfState(gc.currentGameState));
-		}
+		changeView(getViewOfState(GameController.GetInstance().currentGameState));
 	}
 	
 	void addListeners()
@@ -203,7 +192,7 @@ public class MenuController : MonoBehaviour {
 	{
 		foreach (UIViewComponent c in getViewComponents(view))
 		{
-			if (c.onTweens != null && c.onTweens.Length > 0)
+			if (c.onTweens.Length > 0)
 				return true;
 		}
 		return false;
@@ -212,13 +201,9 @@ public class MenuController : MonoBehaviour {
 	List<UIViewComponent> getViewComponents(UIViewType view)
 	{
 		List<UIViewComponent> list = new List<UIViewComponent>();
-		UIViewComponent[] all = FindObjectsOfType(typeof(UIViewComponent)) as UIViewComponent[];
-		if (all == null)
-			return list;
-		
-		foreach (UIViewComponent c in all)
+		foreach (UIViewComponent c in FindObjectsOfType(typeof(UIViewComponent)) as UIViewComponent[])
 		{
-			if (c.belongsView != null && c.belongsView.Contains(view))
+			if (c.belongsView.Contains(view))
 				list.Add(c);
 		}
 		return list;
@@ -247,25 +232,13 @@ public class MenuController : MonoBehaviour {
 	
 	static public void ShowPopUP(string text)
 	{
-		if (Engine.Output != null) Engine.Output("popup: " + text);
-		
-		if (_Instance == null || _Instance.ui_POPUP == null)
-			return;
-		
-		if (_Instance.ui_POPUP_label != null)
-			_Instance.ui_POPUP_label.text = text;
+		_Instance.ui_POPUP_label.text = text;
 		_Instance.ui_POPUP.SetActive(true);
 	}
 	
 	static public void ShowRatingPopUP(string desc, string link)
 	{
-		if (Engine.Output != null) Engine.Output("popup: " + desc);
-		
-		if (_Instance == null || _Instance.ui_RATEPOPUP == null)
-			return;
-		
-		if (_Instance.ui_RATEPOPUP_label != null)
-			_Instance.ui_RATEPOPUP_label.text = desc;
+		_Instance.ui_RATEPOPUP_label.text = desc;
 		_Instance.ui_RATEPOPUP.SetActive(true);
 		
 		foreach (RatePopUpBtn btn in _Instance.ui_RATEPOPUP.GetComponentsInChildren<RatePopUpBtn>())
@@ -308,21 +281,9 @@ public class MenuController : MonoBehaviour {
 	
 	void refreshProperties()
 	{
-		if (GlobalSettings.GetInstance() != null)
-		{
-			setProperty(UIPropertyType.MaxStamina, GlobalSettings.GetInstance().staminaPerGame);
-		}
-		
-		GameController gc = GameController.GetInstance();
-		if (gc != null && gc.comboBonusRequirement != null && gc.comboBonusRequirement.Length > 1)
-		{
-			setProperty(UIPropertyType.ComboBonusRequirement, (float)gc.comboBonusRequirement[1]);
-		}
-		
-		if (GameCharSceneSetting.GetGameCharSceneSetting() != null)
-		{
-			setProperty(UIPropertyType.CurrentCharacter, PlayerData.currentCharacter);
-		}
+		setProperty(UIPropertyType.MaxStamina, GlobalSettings.GetInstance().staminaPerGame);
+		setProperty(UIPropertyType.ComboBonusRequirement, (float)GameController.GetInstance().comboBonusRequirement[1]);
+		setProperty(UIPropertyType.CurrentCharacter, PlayerData.currentCharacter);
 	}
 	
 	void onPrepareRun()

@@ -40,7 +40,7 @@ public class UIPropertySprite : MonoBehaviour {
 			return;
 		}
 		
-		_sprite.name = val as string;
+		_sprite.spriteName = val as string;
 		
 	}
 	
@@ -54,7 +54,7 @@ public class UIPropertySprite : MonoBehaviour {
 			Debug.LogError("value mismatch for type: " + type.ToString() + ", expecting string");
 		}
 		
-		_sprite.name = val as string;
+		_sprite.spriteName = val as string;
 	}
 
 }

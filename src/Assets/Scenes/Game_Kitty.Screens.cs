@@ -1,0 +1,72 @@
+// The scene Game_Kitty, the screens' part (#4): the property widgets, the resume countdown, the stats list's
+// scroll bar, the energy offer, the cage at the main menu and the character store's models.
+using UnityEngine;
+using E = GuiEvents.GuiEventType;
+
+public static partial class Game_Kitty
+{
+	static partial void ScreensScene()
+	{
+		GameObject title = _views[UIViewType.Title];
+		Sprite(title, "CharacterIcon", "").gameObject.AddComponent<UIPropertySprite>().property = UIPropertyType.CurrentCharacter;
+		PropertySlider(_views[UIViewType.Playing], "StaminaBar", UIPropertyType.Stamina, UIPropertyType.MaxStamina);
+		PropertySlider(_views[UIViewType.Playing], "StarBar", UIPropertyType.CoinsToNextStarSegment, UIPropertyType.ComboBonusRequirement);
+
+		Message(_views[UIViewType.AddEnergy], "buyEnergy", GameObject.Find("EnergyController"));
+
+		GameObject resume = _views[UIViewType.ResumeCountDown];
+		TweenScale countdown = Object(resume, "Countdown").AddComponent<TweenScale>();
+		countdown.duration = 0.25f;
+		countdown.enabled = false;
+		countdown.eventReceiver = Button(resume, E.Unpause, null).gameObject;
+		countdown.callWhenFinished = "dupOnClick";
+		UIViewComponent resumeView = resume.GetComponent<UIViewComponent>();
+		resumeView.onTweens = new TweenPlayer[] { resumeView.onTweens[0], new TweenPlayer { tween = countdown } };
+		_gc.d_resumeTween = countdown;
+
+		GameObject stats = _views[UIViewType.Stats];
+		GameObject statsCamera = Object(stats, "StatsCamera");
+		statsCamera.AddComponent<Camera>();
+		GameObject scrollBar = Object(stats, "StatsScrollBar");
+		CameraSlider slider = scrollBar.AddComponent<CameraSlider>();
+		slider.scrollBar = scrollBar.AddComponent<UIScrollBar>();
+		slider.draggableCamera = statsCamera.AddComponent<UIDraggableCamera>();
+		slider.draggableCamera.momentumAmount = 0f;
+
+		GameObject cage = Object(null, "Cage");
+		cage.AddComponent<AudioSource>();
+		CageController cc = cage.AddComponent<CageController>();
+		cc.ani = Object(cage, "CageModel").AddComponent<Animation>();
+		cc.ac_opening_standBy_alternate = new string[] { "opening_idle_1", "opening_idle_2" };
+		cc.ani_opening_standBy_alternate = new string[] { "standby_1", "standby_2" };
+
+		CharacterShopController shop = Object(null, "CharacterShop").AddComponent<CharacterShopController>();
+		shop.idleAnimations = new string[] { "standby_0", "idle_1", "idle_2" };
+		System.Collections.Generic.List<CharPricingInfo> characters = GameObject.Find("GameCharSceneSetting").GetComponent<GameCharSceneSetting>().GameCharSceneInfoList[0].charPricing;
+		shop.characterModels = new GameObject[characters.Count];
+		for (int i = 0; i < characters.Count; i++) {
+			shop.characterModels[i] = Object(shop.gameObject, characters[i].charType);
+			shop.characterModels[i].AddComponent<Animation>();
+			shop.characterModels[i].SetActive(false);
+		}
+		Button(_views[UIViewType.CharacterStore], E.Poke, null);
+		shop.tutorialHint = Object(_views[UIViewType.CharacterStore], "CharStoreHint");
+		Message(shop.tutorialHint, "closeTutorial", shop.gameObject);
+	}
+
+	static void PropertySlider(GameObject parent, string name, UIPropertyType value, UIPropertyType divisor)
+	{
+		GameObject go = Object(parent, name);
+		go.AddComponent<UISlider>();
+		UIPropertySilder s = go.AddComponent<UIPropertySilder>();
+		s.valueProperty = value;
+		s.divisorProperty = divisor;
+	}
+
+	static void Message(GameObject parent, string functionName, GameObject target)
+	{
+		UIButtonMessage b = Object(parent, functionName).AddComponent<UIButtonMessage>();
+		b.target = target;
+		b.functionName = functionName;
+	}
+}
