@@ -42,7 +42,6 @@ public static partial class Game_Kitty
 		EnergyController energy = energyObject.GetComponent<EnergyController>();
 		energy.uiLabel_Energy = Label(title, "Energy", "");
 		energy.uiLabel_NextEnergyTime = Label(title, "NextEnergyTime", "");
-		Button(title, E.AddEnergy, null);
 		Message(_views[UIViewType.AddEnergy], "buyEnergy", energyObject);
 
 		DailyBonusController daily = Object(null, "DailyBonusController").AddComponent<DailyBonusController>();
