@@ -72,9 +72,10 @@ public class GlobalSettings : MonoBehaviour
 	};
 	public float difficultyLerp = 10.0f;
 
-	// Saving: the run's figures when quitting from the pause menu; mission rewards given at once.
+	// Saving: the run's figures when quitting from the pause menu; mission rewards kept back until the run
+	// ends (no reward popups during the run) instead of paid as each mission is achieved.
 	public bool saveStatsAtQuit = true;
-	public bool saveMissionRewardsNonProgressively = true;
+	public bool saveMissionRewardsNonProgressively = false;
 
 	static public GlobalSettings GetInstance()
 	{

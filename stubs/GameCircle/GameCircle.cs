@@ -89,6 +89,16 @@ public static class GameCircle
 			Print("gamecircle leaderboard: " + id + " 1. " + LocalPlayerAlias + " " + s_BestScores[id]);
 	}
 
+	// A new start of the player: nobody signed in, nothing kept.
+	public static void ResetStandIn()
+	{
+		s_SignedIn = false;
+		s_AchievementIds.Clear();
+		s_AchievementProgress.Clear();
+		s_LeaderboardIds.Clear();
+		s_BestScores.Clear();
+	}
+
 	static void Print(string line)
 	{
 		if (Engine.Output != null)

@@ -23,14 +23,26 @@ public class GamePlayer
 	public void Start(string scene, int seed, string dataFolder)
 	{
 		Engine.Reset(dataFolder);
+		ClearStaticEvents();
 		Muneris.Muneris.ResetStandIn();
 		EtceteraAndroid.ResetStandIn();
 		PlayGameServices.ResetStandIn();
+		GameCircle.ResetStandIn();
 		Engine.Seed(seed);
 		Engine.Output = Print;
 		Engine.SceneLoader = LoadScene;
 		Application.LoadLevel(scene);
 		Step(1);
+	}
+
+	// A start is a new process for the game: its static events keep no handlers of an earlier scene's objects.
+	static void ClearStaticEvents()
+	{
+		foreach (Type t in typeof(GameController).Assembly.GetTypes())
+			if (!t.ContainsGenericParameters)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly)
+						f.SetValue(null, null);
 	}
 
 	void Print(string line)
@@ -172,6 +184,7 @@ public class GamePlayer
 		Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
 			gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
 		Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);
+		Print("multiplier: " + gc.AchievedMissionsCount);
 		foreach (GameObject go in Engine.AllGameObjects().Where(g => g.activeInHierarchy)) {
 			foreach (UILabel l in go.GetComponents<UILabel>())
 				if (l.enabled) Print("label " + PathOf(go.transform) + ": " + l.text);

@@ -12,5 +12,6 @@ public static partial class Game_Kitty
 		Object(null, "EnergyController").AddComponent<EnergyController>();
 		Object(null, "GoogleGameController").AddComponent<GoogleGameController>();
 		Object(null, "GameCircleController").AddComponent<GameCircleController>();
+		Object(null, "AudioController").AddComponent<AudioController>();
 	}
 }

@@ -81,6 +81,7 @@ public static partial class Game_Kitty
 			Pricing("Atom3", CurrencyType.Gem, 30, null),
 			Pricing("Uran", CurrencyType.IAP, 0, "Puppy_6")
 		};
+		MissionsInfo(info);
 		return info;
 	}
 

@@ -5,9 +5,6 @@ public class GameCircleController : MonoBehaviour {
 	
 	private static GameCircleController _Instance;
 	
-	// the leaderboard used when the scene's GameCharSceneInfo names none
-	public string defaultLeaderboardID = "score";
-	
 	static public GameCircleController GetInstance()
 	{
 		return _Instance;
@@ -24,20 +21,17 @@ public class GameCircleController : MonoBehaviour {
 	{
 		MissionsController.OnMissionCompleted -= onMissionCompleted;
 		GameController.OnNewHighscore -= onNewHighscore;
-		if (_Instance == this) _Instance = null;
 	}
 	
 	// Shows the missions with their achieved state.
 	public void ShowAchievements()
 	{
 		signIn();
-		
 		for (int i = 0; i < (int)MissionsController.MissionList.NONE; i++)
 		{
 			MissionsController.MissionList mission = (MissionsController.MissionList)i;
 			GameCircle.UpdateAchievementProgress(getAchievementKey(mission), PlayerData.getMission(mission) ? 100f : 0f);
 		}
-		
 		GameCircle.ShowAchievementsOverlay();
 	}
 	
@@ -45,7 +39,6 @@ public class GameCircleController : MonoBehaviour {
 	public void ShowLeaderboard()
 	{
 		signIn();
-		
 		GameCircle.SubmitScore(getLeaderboardID(), (long)PlayerData.highestScore);
 		GameCircle.ShowLeaderboardsOverlay();
 	}
@@ -61,20 +54,12 @@ public class GameCircleController : MonoBehaviour {
 	
 	string getAchievementKey(MissionsController.MissionList mission)
 	{
-		if (GameCharSceneSetting.GetGameCharSceneSetting() != null)
-			return GameCharSceneSetting.GetGameCharSceneSetting().getAchievementAmazonKey(mission);
-		return mission.ToString();
+		return GameCharSceneSetting.GetGameCharSceneSetting().getAchievementAmazonKey(mission);
 	}
 	
 	string getLeaderboardID()
 	{
-		if (GameCharSceneSetting.GetGameCharSceneSetting() != null
-			&& GameCharSceneSetting.GetGameCharSceneSetting().getGameCharSceneInfo() != null
-			&& !string.IsNullOrEmpty(GameCharSceneSetting.GetGameCharSceneSetting().getGameCharSceneInfo().scoreLeaderboardID))
-		{
-			return GameCharSceneSetting.GetGameCharSceneSetting().getGameCharSceneInfo().scoreLeaderboardID;
-		}
-		return defaultLeaderboardID;
+		return GameCharSceneSetting.GetGameCharSceneSetting().getGameCharSceneInfo().scoreLeaderboardID;
 	}
 	
 	void onMissionCompleted(MissionsController.MissionList mission)

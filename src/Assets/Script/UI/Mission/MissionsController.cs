@@ -1,8 +1,8 @@
 using UnityEngine;
 
-// The missions: goals of one run or of all runs, told by the game's own figures. During a run it watches
+// The missions: goals of one run or of all runs, told by GameController's figures. During a run it watches
 // GameController; the first time a goal is reached the mission is saved (PlayerData.setMission), its reward
-// from the scene's missionAchievementList is paid and OnMissionUnlocked / OnMissionCompleted are raised.
+// gems from the scene's missionAchievementList are paid and OnMissionUnlocked / OnMissionCompleted are raised.
 // With GlobalSettings.saveMissionRewardsNonProgressively the run's rewards are paid together when it ends.
 // The missions screen's Mission items are filled when the screen opens.
 public class MissionsController : MonoBehaviour {
@@ -14,22 +14,16 @@ public class MissionsController : MonoBehaviour {
 		Distance1000,
 		Distance2500,
 		Distance5000,
-		Distance10000,
 		Coins100,
 		Coins250,
 		Coins500,
 		Coins1000,
-		Coins2000,
-		Score10000,
+		Score5000,
 		Score25000,
-		Score50000,
 		Score100000,
-		Score250000,
 		Powerups3,
-		Powerups5,
 		Powerups10,
 		StarLevel1,
-		StarLevel2,
 		StarLevel3,
 		NoStumble1000,
 		Stumbles3,
@@ -37,28 +31,24 @@ public class MissionsController : MonoBehaviour {
 		UseResurrect,
 		// all runs
 		Games5,
-		Games10,
 		Games25,
-		Games50,
 		TotalDistance10000,
-		TotalDistance50000,
 		TotalDistance100000,
 		TotalCoins10000,
-		TotalCoins50000,
 		NONE
 	}
 	
 	enum Figure
 	{
-		RunDistance,
-		RunCoins,
-		RunScore,
-		RunPowerups,
-		RunStarLevel,
-		RunDistanceNoStumble,
-		RunStumbles,
-		RunAheadUsed,
-		RunResurrectUsed,
+		Distance,
+		Coins,
+		Score,
+		Powerups,
+		StarLevel,
+		DistanceNoStumble,
+		Stumbles,
+		AheadUsed,
+		ResurrectUsed,
 		TotalGames,
 		TotalDistance,
 		TotalCoins
@@ -66,32 +56,32 @@ public class MissionsController : MonoBehaviour {
 	
 	// The figure and the goal of each mission, in MissionList order.
 	static readonly Figure[] _figures = new Figure[] {
-		Figure.RunDistance, Figure.RunDistance, Figure.RunDistance, Figure.RunDistance, Figure.RunDistance,
-		Figure.RunCoins, Figure.RunCoins, Figure.RunCoins, Figure.RunCoins, Figure.RunCoins,
-		Figure.RunScore, Figure.RunScore, Figure.RunScore, Figure.RunScore, Figure.RunScore,
-		Figure.RunPowerups, Figure.RunPowerups, Figure.RunPowerups,
-		Figure.RunStarLevel, Figure.RunStarLevel, Figure.RunStarLevel,
-		Figure.RunDistanceNoStumble,
-		Figure.RunStumbles,
-		Figure.RunAheadUsed,
-		Figure.RunResurrectUsed,
-		Figure.TotalGames, Figure.TotalGames, Figure.TotalGames, Figure.TotalGames,
-		Figure.TotalDistance, Figure.TotalDistance, Figure.TotalDistance,
-		Figure.TotalCoins, Figure.TotalCoins
+		Figure.Distance, Figure.Distance, Figure.Distance, Figure.Distance,
+		Figure.Coins, Figure.Coins, Figure.Coins, Figure.Coins,
+		Figure.Score, Figure.Score, Figure.Score,
+		Figure.Powerups, Figure.Powerups,
+		Figure.StarLevel, Figure.StarLevel,
+		Figure.DistanceNoStumble,
+		Figure.Stumbles,
+		Figure.AheadUsed,
+		Figure.ResurrectUsed,
+		Figure.TotalGames, Figure.TotalGames,
+		Figure.TotalDistance, Figure.TotalDistance,
+		Figure.TotalCoins
 	};
 	static readonly int[] _goals = new int[] {
-		500, 1000, 2500, 5000, 10000,
-		100, 250, 500, 1000, 2000,
-		10000, 25000, 50000, 100000, 250000,
-		3, 5, 10,
-		1, 2, 3,
+		500, 1000, 2500, 5000,
+		100, 250, 500, 1000,
+		5000, 25000, 100000,
+		3, 10,
+		1, 3,
 		1000,
 		3,
 		1,
 		1,
-		5, 10, 25, 50,
-		10000, 50000, 100000,
-		10000, 50000
+		5, 25,
+		10000, 100000,
+		10000
 	};
 	
 	static public event System.Action<MissionList> OnMissionUnlocked;
@@ -102,14 +92,9 @@ public class MissionsController : MonoBehaviour {
 	
 	private bool[] _achieved;
 	private bool _runActive;
-	
 	private int _distance;
-	private int _coins;
-	private int _score;
 	private int _starLevel;
-	
 	private int _pendingRewardGems;
-	private int _pendingRewardCoins;
 	
 	static public string getMissionName(MissionList mission)
 	{
@@ -127,8 +112,6 @@ public class MissionsController : MonoBehaviour {
 		GameController.OnPrepareRun += onPrepareRun;
 		GameController.OnGameFinishedDistance += onGameFinishedDistance;
 		GameController.OnDistanceChanged += onDistanceChanged;
-		GameController.OnCoinsChanged += onCoinsChanged;
-		GameController.OnScoreChanged += onScoreChanged;
 		GameController.OnStarSegmentLevelChanged += onStarSegmentLevelChanged;
 	}
 	
@@ -138,8 +121,6 @@ public class MissionsController : MonoBehaviour {
 		GameController.OnPrepareRun -= onPrepareRun;
 		GameController.OnGameFinishedDistance -= onGameFinishedDistance;
 		GameController.OnDistanceChanged -= onDistanceChanged;
-		GameController.OnCoinsChanged -= onCoinsChanged;
-		GameController.OnScoreChanged -= onScoreChanged;
 		GameController.OnStarSegmentLevelChanged -= onStarSegmentLevelChanged;
 	}
 	
@@ -147,17 +128,7 @@ public class MissionsController : MonoBehaviour {
 	{
 		if (_runActive && GameController.GetCurrentGameState() == GameController.gameState.playing)
 		{
-			checkRunMissions();
-		}
-	}
-	
-	// The saved state of each mission, read at the start of each run.
-	void loadAchieved()
-	{
-		_achieved = new bool[(int)MissionList.NONE];
-		for (int i = 0; i < _achieved.Length; i++)
-		{
-			_achieved[i] = PlayerData.getMission((MissionList)i);
+			checkMissions(false);
 		}
 	}
 	
@@ -165,7 +136,11 @@ public class MissionsController : MonoBehaviour {
 	{
 		if (thisState == GameController.gameState.missions)
 		{
-			initMissionItems();
+			for (int i = 0; i < missionItems.Length; i++)
+			{
+				missionItems[i].gameObject.SetActive(true);
+				missionItems[i].init((MissionList)i);
+			}
 		}
 		else if (thisState == GameController.gameState.startMenu && _runActive)
 		{
@@ -175,35 +150,17 @@ public class MissionsController : MonoBehaviour {
 		}
 	}
 	
-	void initMissionItems()
-	{
-		for (int i = 0; i < missionItems.Length; i++)
-		{
-			if (missionItems[i] == null)
-				continue;
-			
-			if (i < (int)MissionList.NONE)
-			{
-				missionItems[i].gameObject.SetActive(true);
-				missionItems[i].init((MissionList)i);
-			}
-			else
-			{
-				missionItems[i].gameObject.SetActive(false);
-			}
-		}
-	}
-	
+	// A new run: the saved state of each mission, the run's figures from zero.
 	void onPrepareRun()
 	{
-		loadAchieved();
+		_achieved = new bool[(int)MissionList.NONE];
+		for (int i = 0; i < _achieved.Length; i++)
+		{
+			_achieved[i] = PlayerData.getMission((MissionList)i);
+		}
 		_runActive = true;
 		_distance = 0;
-		_coins = 0;
-		_score = 0;
 		_starLevel = 0;
-		_pendingRewardGems = 0;
-		_pendingRewardCoins = 0;
 	}
 	
 	void onDistanceChanged(int distance)
@@ -211,51 +168,35 @@ public class MissionsController : MonoBehaviour {
 		_distance = distance;
 	}
 	
-	void onCoinsChanged(int coins)
-	{
-		_coins = coins;
-	}
-	
-	void onScoreChanged(int score)
-	{
-		_score = score;
-	}
-	
 	void onStarSegmentLevelChanged(int level)
 	{
 		_starLevel = level;
 	}
 	
-	// The run is over: its last figures, the all-runs missions (the run counted in), then the rewards kept back.
+	// The run is over: its last figures and the all-runs missions, then the rewards kept back.
 	void onGameFinishedDistance(int distance)
 	{
 		if (!_runActive)
 			return;
 		
 		_distance = distance;
-		checkRunMissions();
-		checkTotalMissions();
+		checkMissions(true);
 		_runActive = false;
 		payPendingRewards();
 	}
 	
-	// The rewards kept back for the end of the run (saveMissionRewardsNonProgressively).
 	void payPendingRewards()
 	{
 		if (_pendingRewardGems > 0)
 			PlayerData.gems += _pendingRewardGems;
-		if (_pendingRewardCoins > 0)
-			PlayerData.currency += _pendingRewardCoins;
 		_pendingRewardGems = 0;
-		_pendingRewardCoins = 0;
 	}
 	
-	void checkRunMissions()
+	// Completes each mission not yet achieved whose figure has reached its goal; the all-runs figures only
+	// at the run's end, with this run counted in (the stats are saved after OnGameFinishedDistance).
+	void checkMissions(bool runEnded)
 	{
 		GameController gc = GameController.GetInstance();
-		if (gc == null)
-			return;
-		
 		for (int i = 0; i < (int)MissionList.NONE; i++)
 		{
 			if (_achieved[i])
@@ -264,44 +205,18 @@ public class MissionsController : MonoBehaviour {
 			int value;
 			switch (_figures[i])
 			{
-				case Figure.RunDistance: value = _distance; break;
-				case Figure.RunCoins: value = _coins; break;
-				case Figure.RunScore: value = _score; break;
-				case Figure.RunPowerups: value = gc.numPowerupsCollected; break;
-				case Figure.RunStarLevel: value = _starLevel; break;
-				case Figure.RunDistanceNoStumble: value = gc.numStumbles == 0 ? _distance : 0; break;
-				case Figure.RunStumbles: value = gc.numStumbles; break;
-				case Figure.RunAheadUsed: value = gc.isAheadUsed ? 1 : 0; break;
-				case Figure.RunResurrectUsed: value = gc.numResurrectUsed; break;
-				default: continue;
-			}
-			
-			if (value >= _goals[i])
-				completeMission((MissionList)i);
-		}
-	}
-	
-	void checkTotalMissions()
-	{
-		GameController gc = GameController.GetInstance();
-		
-		// the stats are saved after this event: count this run in
-		int games = PlayerData.totalGames + 1;
-		int distance = PlayerData.totalDistance + _distance;
-		int coins = PlayerData.totalCoins + (gc != null ? gc.currentCoins : _coins);
-		
-		for (int i = 0; i < (int)MissionList.NONE; i++)
-		{
-			if (_achieved[i])
-				continue;
-			
-			int value;
-			switch (_figures[i])
-			{
-				case Figure.TotalGames: value = games; break;
-				case Figure.TotalDistance: value = distance; break;
-				case Figure.TotalCoins: value = coins; break;
-				default: continue;
+				case Figure.Distance: value = _distance; break;
+				case Figure.Coins: value = gc.currentCoins; break;
+				case Figure.Score: value = gc.currentScore; break;
+				case Figure.Powerups: value = gc.numPowerupsCollected; break;
+				case Figure.StarLevel: value = _starLevel; break;
+				case Figure.DistanceNoStumble: value = gc.numStumbles == 0 ? _distance : 0; break;
+				case Figure.Stumbles: value = gc.numStumbles; break;
+				case Figure.AheadUsed: value = gc.isAheadUsed ? 1 : 0; break;
+				case Figure.ResurrectUsed: value = gc.numResurrectUsed; break;
+				case Figure.TotalGames: value = runEnded ? PlayerData.totalGames + 1 : 0; break;
+				case Figure.TotalDistance: value = runEnded ? PlayerData.totalDistance + _distance : 0; break;
+				default: value = runEnded ? PlayerData.totalCoins + gc.currentCoins : 0; break;
 			}
 			
 			if (value >= _goals[i])
@@ -315,22 +230,10 @@ public class MissionsController : MonoBehaviour {
 		PlayerData.setMission(mission, true);
 		
 		MissionReward reward = GameCharSceneSetting.GetGameCharSceneSetting().getMissionReward(mission);
-		if (reward != null)
-		{
-			int coins = reward.hasCoins ? reward.coinQuantity : 0;
-			if (GlobalSettings.GetInstance() != null && GlobalSettings.GetInstance().saveMissionRewardsNonProgressively)
-			{
-				_pendingRewardGems += reward.gemQuantity;
-				_pendingRewardCoins += coins;
-			}
-			else
-			{
-				if (reward.gemQuantity > 0)
-					PlayerData.gems += reward.gemQuantity;
-				if (coins > 0)
-					PlayerData.currency += coins;
-			}
-		}
+		if (GlobalSettings.GetInstance().saveMissionRewardsNonProgressively)
+			_pendingRewardGems += reward.gemQuantity;
+		else
+			PlayerData.gems += reward.gemQuantity;
 		
 		FlurryController.LogEvent("Mission " + mission.ToString());
 		
