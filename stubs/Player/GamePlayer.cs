@@ -24,10 +24,11 @@ public class GamePlayer
 	public void Start(string scene, int seed, string dataFolder)
 	{
 		Engine.Reset(dataFolder);
-		DropDeadHandlers();
+		ClearStaticEvents();
 		Muneris.Muneris.ResetStandIn();
 		EtceteraAndroid.ResetStandIn();
 		PlayGameServices.ResetStandIn();
+		GameCircle.ResetStandIn();
 		Engine.Seed(seed);
 		Engine.Output = Print;
 		Engine.SceneLoader = LoadScene;
@@ -35,19 +36,14 @@ public class GamePlayer
 		Step(1);
 	}
 
-	// A scene loaded again in the same process: the handlers that destroyed objects left on static events go, as
-	// they would with the process that held them.
-	static void DropDeadHandlers()
+	// A start is a new process for the game: its static events keep no handlers of an earlier scene's objects.
+	static void ClearStaticEvents()
 	{
-		foreach (Type t in typeof(GameController).Assembly.GetTypes().Concat(typeof(Engine).Assembly.GetTypes()).Where(x => !x.ContainsGenericParameters)) {
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(x => typeof(Delegate).IsAssignableFrom(x.FieldType) && !x.IsInitOnly)) {
-				Delegate d = (Delegate)f.GetValue(null);
-				if (d == null) continue;
-				foreach (Delegate h in d.GetInvocationList())
-					if (h.Target is UnityEngine.Object && (UnityEngine.Object)h.Target == null) d = Delegate.Remove(d, h);
-				f.SetValue(null, d);
-			}
-		}
+		foreach (Type t in typeof(GameController).Assembly.GetTypes().Concat(typeof(Engine).Assembly.GetTypes()))
+			if (!t.ContainsGenericParameters)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly)
+						f.SetValue(null, null);
 	}
 
 	void Print(string line)
@@ -229,6 +225,7 @@ public class GamePlayer
 		Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
 			gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
 		Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);
+		Print("multiplier: " + gc.AchievedMissionsCount);
 		foreach (GameObject go in Engine.AllGameObjects().Where(g => g.activeInHierarchy)) {
 			foreach (UILabel l in go.GetComponents<UILabel>())
 				if (l.enabled) Print("label " + PathOf(go.transform) + ": " + l.text);
