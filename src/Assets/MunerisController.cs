@@ -54,6 +54,7 @@ public class MunerisController: MonoBehaviour
 	private void init()
 	{        
 		_callback = new MunerisCallback();
+		Muneris.Muneris.AddCallback(new MunerisLogCallback());
 		_instance = this;           
 		
 		FlurryController.LogEvent("App Start");

@@ -22,6 +22,12 @@ public class GamePlayer
 
 	public void Start(string scene, int seed, string dataFolder)
 	{
+		// The phone's runtime wrote a plain space before AM/PM; ICU's narrow no-break space would not survive the
+		// ASCII save encryption of the dates the game keeps (DateTime.Now.ToString(), read back with DateTime.Parse).
+		CultureInfo culture = (CultureInfo)CultureInfo.CurrentCulture.Clone();
+		culture.DateTimeFormat.LongTimePattern = culture.DateTimeFormat.LongTimePattern.Replace('\u202F', ' ');
+		culture.DateTimeFormat.ShortTimePattern = culture.DateTimeFormat.ShortTimePattern.Replace('\u202F', ' ');
+		CultureInfo.CurrentCulture = culture;
 		Engine.Reset(dataFolder);
 		Muneris.Muneris.ResetStandIn();
 		EtceteraAndroid.ResetStandIn();

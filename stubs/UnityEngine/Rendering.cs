@@ -5,6 +5,10 @@ namespace UnityEngine {
 	public class Material : Object {
 		Texture m_MainTexture;
 
+		// Unity 4's Material(string contents): a material from a shader's source; nothing is drawn here, so it starts blank.
+		public Material(string contents) {
+		}
+
 		internal Material(Material source) {
 			m_MainTexture = source.m_MainTexture;
 			name = source.name;

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine (the Unity engine): WWW, a real HTTP GET through HttpClient (which honours http_proxy); a coroutine that yields it waits until it is done. Not the real engine.
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -7,7 +8,8 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 	public sealed class WWW : IDisposable {
-		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		static HttpClient s_Client;
+		static string s_ClientProxy;
 
 		readonly string m_Url;
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
@@ -17,12 +19,26 @@ namespace UnityEngine {
 
 		public WWW(string url) {
 			m_Url = url;
-			Task.Run(delegate { return Fetch(); });
+			HttpClient client = Client();
+			Task.Run(delegate { return Fetch(client); });
 		}
 
-		async Task Fetch() {
+		// The client for the http_proxy set now (HttpClient reads the environment once only).
+		static HttpClient Client() {
+			string proxy = Environment.GetEnvironmentVariable("http_proxy");
+			if (s_Client == null || proxy != s_ClientProxy) {
+				HttpClientHandler handler = new HttpClientHandler();
+				if (!string.IsNullOrEmpty(proxy))
+					handler.Proxy = new WebProxy(proxy);
+				s_Client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(30) };
+				s_ClientProxy = proxy;
+			}
+			return s_Client;
+		}
+
+		async Task Fetch(HttpClient client) {
 			try {
-				using (HttpResponseMessage response = await s_Client.GetAsync(m_Url, m_Cancel.Token).ConfigureAwait(false)) {
+				using (HttpResponseMessage response = await client.GetAsync(m_Url, m_Cancel.Token).ConfigureAwait(false)) {
 					byte[] body = await response.Content.ReadAsByteArrayAsync(m_Cancel.Token).ConfigureAwait(false);
 					if (!response.IsSuccessStatusCode)
 						m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;

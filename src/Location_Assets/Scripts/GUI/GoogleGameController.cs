@@ -116,7 +116,7 @@ public class GoogleGameController : MonoBehaviour
 			#if PLATFORM_ANDROID_AMAZON
 			#else
 			if(PlayGameServices.isSignedIn())
-				PlayGameServices.submitScore(GameCharSceneSetting.GetGameCharSceneSetting().getGameCharSceneInfo().distanceLeaderboardID, (long)PlayerData.lastRun);
+				PlayGameServices.submitScore(GameCharSceneSetting.GetGameCharSceneSetting().getGameCharSceneInfo().distanceLeaderboardID, (long)distance);
 			#endif
 		}
 	}
