@@ -67,7 +67,7 @@ public class GamePlayer
 		try {
 			switch (w[0]) {
 			case "wait": Step((int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / FrameTime)); break;
-			case "click": Send(w[1], "OnClick", null); break;
+			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "press": Send(w[1], "OnPress", true); Send(w[1], "OnPress", false); break;
 			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Step(1); break;
 			case "swipe": Engine.Swipe(w[1]); Step(3); break;
@@ -100,6 +100,16 @@ public class GamePlayer
 		if (go == null) return;
 		if (arg == null) go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 		else go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
+		Step(1);
+	}
+
+	// A tap on the object NAME or, when none is named so, on the one whose label reads NAME.
+	void Click(string name)
+	{
+		GameObject go = Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy)
+			?? Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponents<UILabel>().Any(l => l.text == name));
+		if (go == null) { Print("no active object " + name); return; }
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Step(1);
 	}
 
@@ -167,11 +177,15 @@ public class GamePlayer
 	{
 		GameController gc = GameController.GetInstance();
 		MenuController mc = MenuController.GetInstance();
-		Print("state: " + gc.currentGameState);
-		Print("view: " + mc.currentView + ", top view: " + mc.GetTopView());
-		Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
-			gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
-		Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);
+		if (gc != null) {
+			Print("state: " + gc.currentGameState);
+			Print("view: " + mc.currentView + ", top view: " + mc.GetTopView());
+			Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
+				gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
+			Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);
+		}
+		foreach (string l in Engine.GuiLabels)
+			Print("gui: " + l);
 		foreach (GameObject go in Engine.AllGameObjects().Where(g => g.activeInHierarchy)) {
 			foreach (UILabel l in go.GetComponents<UILabel>())
 				if (l.enabled) Print("label " + PathOf(go.transform) + ": " + l.text);
@@ -179,6 +193,11 @@ public class GamePlayer
 				if (s.enabled) Print("sprite " + PathOf(go.transform) + ": " + s.spriteName);
 			foreach (UISlider s in go.GetComponents<UISlider>())
 				Print("slider " + PathOf(go.transform) + ": " + s.sliderValue.ToString(CultureInfo.InvariantCulture));
+			foreach (AudioSource a in go.GetComponents<AudioSource>())
+				if (a.enabled && a.isPlaying) Print(string.Format(CultureInfo.InvariantCulture, "audio {0}: {1} volume {2:0.##} pitch {3:0.###}", PathOf(go.transform), a.clip.name, a.volume, a.pitch));
+			foreach (Animation a in go.GetComponents<Animation>())
+				foreach (AnimationState st in a)
+					if (st.enabled) Print("animation " + PathOf(go.transform) + ": " + st.name);
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine (the Unity engine): Animation, AnimationState and AnimationClip - which clip plays and for how long, nothing drawn. Not the real engine.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -43,7 +44,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public sealed class Animation : Behaviour, IEngineTick {
+	public sealed class Animation : Behaviour, IEngineTick, IEnumerable {
 		AnimationClip m_Clip;
 		WrapMode m_WrapMode;
 		[NonSerialized] Dictionary<string, AnimationState> m_States;
@@ -82,6 +83,11 @@ namespace UnityEngine {
 
 		public AnimationState this[string name] {
 			get { return State(name); }
+		}
+
+		// Its states, as `foreach (AnimationState s in animation)` walks them.
+		public IEnumerator GetEnumerator() {
+			return new List<AnimationState>(States.Values).GetEnumerator();
 		}
 
 		public bool IsPlaying(string name) {

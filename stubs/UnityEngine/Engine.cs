@@ -111,6 +111,11 @@ namespace UnityEngine {
 				}
 
 				GUI.BeginPass();
+				if (GUI.s_PendingPresses.Count > 0) {
+					// A press is an event pass of its own; the repaint after it draws what the press changed.
+					CallOnAll("OnGUI");
+					GUI.BeginPass();
+				}
 				CallOnAll("OnGUI");
 				GUI.EndPass();
 

@@ -32,15 +32,11 @@ public class MultipleChoiceController : MonoBehaviour {
 		public string answer;
 	}
 	
-	public const string QuestionBankResource = "MultipleChoiceQA.txt";
-	
 	static public event System.Action<int> OnCountDownUpdated;
 	static public event System.Action<string> OnCountDownCompleted;
 	
 	private static MultipleChoiceController _Instance;
 	
-	// the question bank; when none is set, the copy built into the game is read
-	public TextAsset questionBank;
 	public QuestionContinueController questionContinueController;
 	public int countDownSeconds = 10;
 	
@@ -66,31 +62,14 @@ public class MultipleChoiceController : MonoBehaviour {
 		if (_Instance == this) _Instance = null;
 	}
 	
+	// The bank built into the game.
 	void load()
 	{
-		string text = null;
-		if (questionBank != null)
+		using (Stream stream = typeof(MultipleChoiceController).Assembly.GetManifestResourceStream("MultipleChoiceQA.txt"))
+		using (StreamReader reader = new StreamReader(stream))
 		{
-			text = questionBank.text;
+			_questions = parse(reader.ReadToEnd());
 		}
-		else
-		{
-			Stream stream = typeof(MultipleChoiceController).Assembly.GetManifestResourceStream(QuestionBankResource);
-			if (stream != null)
-			{
-				using (StreamReader reader = new StreamReader(stream))
-				{
-					text = reader.ReadToEnd();
-				}
-			}
-		}
-		
-		if (string.IsNullOrEmpty(text))
-		{
-			Debug.LogError("MultipleChoiceController: no question bank");
-			return;
-		}
-		_questions = parse(text);
 	}
 	
 	static List<MultipleChoiceQA> parse(string text)
@@ -147,8 +126,7 @@ public class MultipleChoiceController : MonoBehaviour {
 		else if (lastState == GameController.gameState.askForContinue)
 		{
 			stopCountDown();
-			if (questionContinueController != null)
-				questionContinueController.closeQuestionPage();
+			questionContinueController.closeQuestionPage();
 		}
 	}
 	
@@ -160,24 +138,12 @@ public class MultipleChoiceController : MonoBehaviour {
 		if (GameController.GetCurrentGameState() != GameController.gameState.askForContinue)
 			yield break;
 		
-		if (questionContinueController == null)
-			questionContinueController = (QuestionContinueController)FindObjectOfType(typeof(QuestionContinueController));
-		
-		MultipleChoiceQA qa = pickQuestion();
-		if (qa == null || questionContinueController == null)
-		{
-			Debug.LogError("MultipleChoiceController: no question to ask");
-			yield break;
-		}
-		questionContinueController.updateQuestion(qa);
+		questionContinueController.updateQuestion(pickQuestion());
 	}
 	
 	// A random question, not the last one asked, in the current language.
 	MultipleChoiceQA pickQuestion()
 	{
-		if (_questions.Count == 0)
-			return null;
-		
 		int i = UnityEngine.Random.Range(0, _questions.Count);
 		if (_questions.Count > 1 && i == _lastQuestionIndex)
 			i = (i + 1) % _questions.Count;
@@ -186,23 +152,15 @@ public class MultipleChoiceController : MonoBehaviour {
 		MultipleChoiceQA source = _questions[i];
 		MultipleChoiceQA qa = new MultipleChoiceQA();
 		qa.ID = source.ID;
-		qa.question = localize(source.question);
-		qa.answer = source.answer;
+		qa.question = Localization.instance.Get(source.question);
 		foreach (Choice c in source.choices)
 		{
 			Choice lc = new Choice();
 			lc.ID = c.ID;
-			lc.text = localize(c.text);
+			lc.text = Localization.instance.Get(c.text);
 			qa.choices.Add(lc);
 		}
 		return qa;
-	}
-	
-	static string localize(string text)
-	{
-		if (Localization.instance == null || string.IsNullOrEmpty(text))
-			return text;
-		return Localization.instance.Get(text);
 	}
 	
 	// Counts whole seconds down from countDownSeconds: OnCountDownUpdated each second, OnCountDownCompleted at zero.
