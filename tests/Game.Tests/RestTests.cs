@@ -100,9 +100,13 @@ public class RestTests
 		Assert.Contains("Using Target Atlas:" + sprites + "\nNot using Target Atlas:0\n", log);
 		Assert.Contains("UI_Atlas_HD Total:" + sprites + "\n", log);
 
-		log = Log(p, "menu ChangeUIAtlas Change Font", "menu ChangeUIAtlas Checking using Font in Scene");
+		RunUntil(p, GameController.gameState.askForContinue);
+		p.Run("wait 0.1");
 		int labels = ((UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel))).Length;
-		Assert.Contains("Total Font:" + labels + "\nUsing Target Font:" + labels + "\n", log);
+		log = Log(p, "menu ChangeUIAtlas Checking using Font in Scene", "menu ChangeUIAtlas Change Font", "menu ChangeUIAtlas Checking using Font in Scene");
+		Assert.Contains("Kitty_64 Total:" + (labels - 1) + "\n", log);
+		Assert.Contains("Kitty_128 Total:1\n", log);
+		Assert.Contains("Total Font:" + labels + "\nUsing Target Font:" + (labels - 1) + "\nNot using Target Font:1\n", log);
 		Assert.Contains("Kitty_128 Total:" + labels + "\n", log);
 		p.NoErrors();
 	}
