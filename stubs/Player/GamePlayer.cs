@@ -103,7 +103,7 @@ public class GamePlayer
 		try {
 			switch (w[0]) {
 			case "wait": Step((int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / FrameTime)); break;
-			case "click": Send(w[1], "OnClick", null); break;
+			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "press": Send(w[1], "OnPress", true); Send(w[1], "OnPress", false); break;
 			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Step(1); break;
 			case "swipe": Engine.Swipe(w[1]); Step(3); break;
@@ -125,11 +125,11 @@ public class GamePlayer
 	}
 
 	// As NGUI's camera, a tap hits the front-most: an object of the top overlay view before those beneath it.
-	GameObject Find(string name)
+	GameObject Find(string name, bool report = true)
 	{
 		GameObject[] found = Engine.AllGameObjects().Where(g => g.activeInHierarchy && (g.name == name || PathOf(g.transform).EndsWith("/" + name))).ToArray();
 		GameObject go = found.FirstOrDefault(InTopView) ?? found.FirstOrDefault();
-		if (go == null) Print("no active object " + name);
+		if (go == null && report) Print("no active object " + name);
 		return go;
 	}
 
@@ -149,6 +149,16 @@ public class GamePlayer
 		if (go == null) return;
 		if (arg == null) go.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 		else go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
+		Step(1);
+	}
+
+	// A tap on the object NAME or, when none is named so, on the one whose label reads NAME.
+	void Click(string name)
+	{
+		GameObject go = Find(name, false)
+			?? Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponents<UILabel>().Any(l => l.text == name));
+		if (go == null) { Print("no active object " + name); return; }
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Step(1);
 	}
 
@@ -225,13 +235,17 @@ public class GamePlayer
 	{
 		GameController gc = GameController.GetInstance();
 		MenuController mc = MenuController.GetInstance();
-		Print("state: " + gc.currentGameState);
-		Print("view: " + mc.currentView + ", top view: " + mc.GetTopView());
-		Print("views on: " + string.Join(" ", Engine.AllGameObjects().Where(g => g.activeInHierarchy && g.GetComponent<UIViewComponent>() != null).Select(g => g.name)));
-		Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
-			gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
-		Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);
-		Print("multiplier: " + gc.AchievedMissionsCount);
+		if (gc != null) {
+			Print("state: " + gc.currentGameState);
+			Print("view: " + mc.currentView + ", top view: " + mc.GetTopView());
+			Print("views on: " + string.Join(" ", Engine.AllGameObjects().Where(g => g.activeInHierarchy && g.GetComponent<UIViewComponent>() != null).Select(g => g.name)));
+			Print(string.Format(CultureInfo.InvariantCulture, "score: {0} coins: {1} gems: {2} distance: {3} stamina: {4}",
+				gc.currentScore, gc.currentCoins, Field(gc, "_currentGems"), Field(gc, "_currentDistanceRun"), gc._CurrentStamina));
+			Print("purse: coins " + PlayerData.currency + " gems " + PlayerData.gems);
+			Print("multiplier: " + gc.AchievedMissionsCount);
+		}
+		foreach (string l in Engine.GuiLabels)
+			Print("gui: " + l);
 		foreach (GameObject go in Engine.AllGameObjects().Where(g => g.activeInHierarchy)) {
 			foreach (UILabel l in go.GetComponents<UILabel>())
 				if (l.enabled) Print("label " + PathOf(go.transform) + ": " + l.text);
@@ -239,6 +253,11 @@ public class GamePlayer
 				if (s.enabled) Print("sprite " + PathOf(go.transform) + ": " + s.spriteName);
 			foreach (UISlider s in go.GetComponents<UISlider>())
 				Print("slider " + PathOf(go.transform) + ": " + s.sliderValue.ToString(CultureInfo.InvariantCulture));
+			foreach (AudioSource a in go.GetComponents<AudioSource>())
+				if (a.enabled && a.isPlaying) Print(string.Format(CultureInfo.InvariantCulture, "audio {0}: {1} volume {2:0.##} pitch {3:0.###}", PathOf(go.transform), a.clip.name, a.volume, a.pitch));
+			foreach (Animation a in go.GetComponents<Animation>())
+				foreach (AnimationState st in a)
+					if (st.enabled) Print("animation " + PathOf(go.transform) + ": " + st.name);
 		}
 	}
 

@@ -1,5 +1,5 @@
 // The scene Game_Kitty, the screens' part (#4): the property widgets, the resume countdown, the stats list's
-// scroll bar and the cage at the main menu.
+// scroll bar.
 using UnityEngine;
 using E = GuiEvents.GuiEventType;
 
@@ -30,13 +30,6 @@ public static partial class Game_Kitty
 		slider.scrollBar = scrollBar.AddComponent<UIScrollBar>();
 		slider.draggableCamera = statsCamera.AddComponent<UIDraggableCamera>();
 		slider.draggableCamera.momentumAmount = 0f;
-
-		GameObject cage = Object(null, "Cage");
-		cage.AddComponent<AudioSource>();
-		CageController cc = cage.AddComponent<CageController>();
-		cc.ani = Object(cage, "CageModel").AddComponent<Animation>();
-		cc.ac_opening_standBy_alternate = new string[] { "opening_idle_1", "opening_idle_2" };
-		cc.ani_opening_standBy_alternate = new string[] { "standby_1", "standby_2" };
 	}
 
 	static void PropertySlider(GameObject parent, string name, UIPropertyType value, UIPropertyType divisor)
