@@ -326,10 +326,11 @@ public class RoadTheme
 		return pool != null && pool.itemsFree > 0;
 	}
 
+	// A tile of that type, while its pool and the road both have room for it (null else).
 	public StaticModel_PoolItem fetchTile(RoadCell.cellType cellType)
 	{
 		StaticModel_Pool pool = getPool(cellType);
-		if (pool == null)
+		if (pool == null || countFreeCells() == 0)
 			return null;
 
 		StaticModel_PoolItem item = pool.fetch() as StaticModel_PoolItem;
@@ -349,20 +350,19 @@ public class RoadTheme
 		if (iPool == null || iPool.itemsFree < 10)
 			return false;
 
-		RoadController road = RoadController.GetInstance();
-		if (road != null && road.roadCells != null)
-		{
-			int freeCells = 0;
-			for (int i = 0; i < road.roadCells.Count; i++)
-			{
-				if (road.roadCells[i].inUse == false)
-					freeCells++;
-			}
-			if (freeCells < 11)
-				return false;
-		}
+		return countFreeCells() >= 11;
+	}
 
-		return true;
+	private static int countFreeCells()
+	{
+		RoadController road = RoadController.GetInstance();
+		int freeCells = 0;
+		for (int i = 0; i < road.roadCells.Count; i++)
+		{
+			if (road.roadCells[i].inUse == false)
+				freeCells++;
+		}
+		return freeCells;
 	}
 
 	// Gives back the tile of a cell with its arch and decos.

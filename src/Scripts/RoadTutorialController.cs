@@ -16,7 +16,7 @@ public class RoadTutorialController : MonoBehaviour
 
 	public GameObject hintRoot;			// shown while a hint is on screen (optional)
 	public UILabel hintLabel;
-	public float hintTime = 3.0f;
+	public float hintTime = 4.0f;
 	public string[] hintTexts = new string[]
 	{
 		"SWIPE LEFT OR RIGHT TO CHANGE LANES!",

@@ -1,9 +1,68 @@
 // The scene Game_Kitty, part two: the road, its themes and tiles, coins, bombs, power-ups and the characters.
 using UnityEngine;
 using System.Collections.Generic;
+using E = GuiEvents.GuiEventType;
 
 public static partial class Game_Kitty
 {
+	static GameObject _ahead1000;
+	static GameObject _ahead2500;
+	static GameObject _resurrect;
+	static bool _consumablesHooked;
+
+	// The run's part of the screens: the consumable buttons come and go as GameController says, the bars of
+	// stamina and of the star segment, the power-up icons blink near their end, and the resume countdown
+	// unpauses when it has run.
+	static partial void RunScene()
+	{
+		Transform playing = _views[UIViewType.Playing].transform;
+		_ahead1000 = Consumable(playing, "boost1000");
+		_ahead2500 = Consumable(playing, "boost2500");
+		_resurrect = Consumable(playing, "resurrect");
+		if (!_consumablesHooked) {
+			GameController.OnAhead1000Visible += v => _ahead1000.SetActive(v);
+			GameController.OnAhead2500Visible += v => _ahead2500.SetActive(v);
+			GameController.OnResurrectVisible += v => _resurrect.SetActive(v);
+			_consumablesHooked = true;
+		}
+
+		Bar(playing.gameObject, "StaminaBar", UIPropertyType.Stamina, UIPropertyType.MaxStamina);
+		Bar(playing.gameObject, "StarBar", UIPropertyType.CoinsToNextStarSegment, UIPropertyType.ComboBonusRequirement);
+		foreach (TweenColor t in new TweenColor[] { _gc.tc_Magnet, _gc.tc_Invis, _gc.tc_Boost }) {
+			t.style = UITweener.Style.PingPong;
+			t.to = new Color(1f, 0.3f, 0.3f, 1f);
+			t.duration = 0.25f;
+		}
+		_gc.go_StarUpgradeEff = new GameObject[4];
+		for (int i = 1; i < 4; i++) {
+			_gc.go_StarUpgradeEff[i] = Prefab("effect_starUpgrade" + i);
+			_gc.go_StarUpgradeEff[i].AddComponent<DestroyAfter>().lifeTime = 1f;
+		}
+
+		GameObject resume = _views[UIViewType.ResumeCountDown];
+		_gc.d_resumeTween = resume.GetComponent<TweenScale>();
+		_gc.d_resumeTween.eventReceiver = Button(resume, E.Unpause, null).gameObject;
+		_gc.d_resumeTween.callWhenFinished = "OnClick";
+	}
+
+	// A consumable's button (made with the Playing view) gets its icon and waits hidden until the run offers it.
+	static GameObject Consumable(Transform view, string name)
+	{
+		GameObject b = view.Find(name).gameObject;
+		Sprite(b, "Icon", "UI_icon_" + name);
+		b.SetActive(false);
+		return b;
+	}
+
+	static void Bar(GameObject parent, string name, UIPropertyType value, UIPropertyType divisor)
+	{
+		GameObject bar = Object(parent, name);
+		bar.AddComponent<UISlider>();
+		UIPropertySilder p = bar.AddComponent<UIPropertySilder>();
+		p.valueProperty = value;
+		p.divisorProperty = divisor;
+	}
+
 	static readonly string[] _coinTiles = { "Switch", "I", "I_Half", "I_Half_Front", "I_Half_Rear", "I_Half_Both", "I_Half_Wide", "I_Broken", "I_Jump", "I_JumpDuck", "I_Duck", "L", "T" };
 	static readonly string[] _tiles = { "Opening", "Tunnel", "I", "I_Jump", "I_Duck", "I_JumpDuck", "I_Broken", "I_Switch", "I_Half", "I_Half_Front", "I_Half_Rear", "I_Half_Both", "I_Half_Wide", "L", "T" };
 
@@ -111,6 +170,8 @@ public static partial class Game_Kitty
 			pc.shield = Object(c, "shield");
 			pc.boots = Object(c, "boots");
 			pc.wings = Object(c, "wings");
+			if (names[i] == "Uran")
+				pc.skill = PlayerSkill.Magnet;
 			_gc.characters[i] = c;
 		}
 	}

@@ -85,7 +85,7 @@ public class PlayerController : MonoBehaviour
 	public float stumbleTime = 0.5f;
 	public float stumbleSpeedFactor = 0.7f;
 	public float deathAnimationTime = 1.5f;
-	public int cellsAhead = 10;					// the road is kept this many cells ahead of the runner
+	public int cellsAhead = 6;					// the road is kept this many cells ahead of the runner
 
 	// power-ups: duration = time + timePerLevel * (upgrade level - 1)
 	public float magnetTime = 8.0f;
@@ -406,8 +406,8 @@ public class PlayerController : MonoBehaviour
 			}
 		}
 
-		checkBomb();
 		placeOnRoad();
+		checkBomb();
 	}
 
 	private RoadCell getNextCell()
@@ -883,7 +883,7 @@ public class PlayerController : MonoBehaviour
 		bool cornerAhead = next != null && (next.type == RoadCell.cellType.L_Tile || next.type == RoadCell.cellType.T_Tile);
 		bool onCorner = _currentCell.type == RoadCell.cellType.L_Tile || _currentCell.type == RoadCell.cellType.T_Tile;
 
-		if (cornerAhead && _progress >= 0.5f)
+		if (cornerAhead && (1f - _progress) * _CELL_LENGTH <= turnBufferTime * _speed)
 		{
 			_queuedTurn = target;
 			_queuedTurnTimer = turnBufferTime;

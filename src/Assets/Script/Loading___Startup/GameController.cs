@@ -1684,6 +1684,7 @@ public class GameController : MonoBehaviour {
         RatePopUpBtn.OnAskForReviewRemindLater -= askForReviewRemindLater;
         MissionsController.OnMissionUnlocked -= unlockMission;
         CoinController.CoinEvent -= coinEvent;
+        PlayerController.PlayerEvent -= playerEvent;
         PowerupsController.PowerupEvent -= powerupEvent;
         DialogController.OnDialogClicked -= onDialogClicked;
     }

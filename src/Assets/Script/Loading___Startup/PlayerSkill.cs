@@ -2,5 +2,6 @@
 [System.Serializable]
 public enum PlayerSkill
 {
+	None,
 	Magnet
 }
