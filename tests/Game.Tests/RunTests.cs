@@ -216,6 +216,7 @@ public class RunTests
 		Assert.Equal(1, RoadController.GetInstance().roadThemesIndex);
 		Assert.Equal("bgm_space", Gc.GetComponent<AudioSource>().clip.name);
 		Assert.True(Camera.main.backgroundColor.b < 0.5f);
+		Assert.Contains("event: PPA: 500", p.Output);
 	}
 
 	[Fact]

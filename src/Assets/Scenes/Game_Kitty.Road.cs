@@ -35,7 +35,7 @@ public static partial class Game_Kitty
 		}
 		_gc.go_StarUpgradeEff = new GameObject[4];
 		for (int i = 1; i < 4; i++) {
-			_gc.go_StarUpgradeEff[i] = Prefab("effect_starUpgrade" + i);
+			_gc.go_StarUpgradeEff[i] = Sprite(_prefabs, "effect_starUpgrade" + i, "star" + i).gameObject;
 			_gc.go_StarUpgradeEff[i].AddComponent<DestroyAfter>().lifeTime = 1f;
 		}
 
