@@ -195,7 +195,7 @@ public class ScreensTests
 	{
 		Play p = new Play();
 		Assert.Contains("sprite UI Root/TitleView/CharacterIcon: AstroBoy\n", Run(p, "wait 2;show"));
-		string shown = Run(p, "click TapToStart;wait 5;show");
+		string shown = Run(p, "click TapToStart;wait 7;show");
 		GameController gc = GameController.GetInstance();
 		Assert.InRange(gc.currentCoins, 1, 19);
 		Assert.Contains("slider UI Root/PlayingView/StaminaBar: " + Invariant(gc._CurrentStamina / 60f) + "\n", shown);

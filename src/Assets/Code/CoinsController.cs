@@ -128,7 +128,8 @@ public class CoinsController : MonoBehaviour
 		audio.volume = PlayerData.settingsSoundVolume;
 	}
 
-	void OnDestroy() {
+	void OnDestroy()
+	{
 		CoinController.CoinEvent -= coinEvent;
 		PlayerData.OnSoundVolumeChanged -= onSoundVolumeChanged;
 	}

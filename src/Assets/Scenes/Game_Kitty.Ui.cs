@@ -96,7 +96,6 @@ public static partial class Game_Kitty
 		_gc.uibt_ComboScoreAdd = combo.AddComponent<UIButtonTween>();
 		_gc.uibt_ComboScoreAdd.tweenTarget = combo;
 		_gc.tran_StarUpgrade = Object(view, "StarUpgrade").transform;
-		_gc.go_StarUpgradeEff = new GameObject[] { Object(view, "StarUpgradeEff1"), Object(view, "StarUpgradeEff2"), Object(view, "StarUpgradeEff3") };
 		_gc.ps_SliderBarStar = Object(view, "SliderBarStar").AddComponent<ParticleSystem>();
 		_gc.ps_SliderBarStarLayout = Object(view, "SliderBarStarLayout").AddComponent<ParticleSystem>();
 		_gc.flyOffPos = Object(view, "FlyOffPos").transform;
