@@ -35,15 +35,9 @@ public class TweenScale : UITweener
 	public Vector3 from = new Vector3(1f, 1f, 1f);
 	public Vector3 to = new Vector3(1f, 1f, 1f);
 
-	public Vector3 scale
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
-	}
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		scale = Vector3.Lerp(from, to, factor);
+		transform.localScale = Vector3.Lerp(from, to, factor);
 	}
 }
 

@@ -66,13 +66,8 @@ public class UIDraggablePanel : MonoBehaviour
 		if (repositionClipping)
 		{
 			repositionClipping = false;
-			ResetPosition();
+			if (mHasStart) transform.localPosition = mStartPosition;
 		}
-	}
-
-	public void ResetPosition()
-	{
-		if (mHasStart) transform.localPosition = mStartPosition;
 	}
 }
 
@@ -114,24 +109,14 @@ public class UISlider : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool hideInactive = true;
+	const float cellHeight = 200f;
 
 	void Start()
 	{
 		Reposition();
 	}
 
-	// Lays the children out in a row (left to right, cellWidth apart) or a column (top to bottom,
-	// cellHeight apart); each keeps its own depth (z).
+	// Lays the active children out in a column, cellHeight apart; each keeps its own depth (z).
 	public void Reposition()
 	{
 		Transform t = transform;
@@ -139,10 +124,8 @@ public class UIGrid : MonoBehaviour
 		for (int i = 0; i < t.childCount; i++)
 		{
 			Transform child = t.GetChild(i);
-			if (hideInactive && !child.gameObject.activeSelf) continue;
-			float z = child.localPosition.z;
-			if (arrangement == Arrangement.Horizontal) child.localPosition = new Vector3(cellWidth * index, 0f, z);
-			else child.localPosition = new Vector3(0f, -cellHeight * index, z);
+			if (!child.gameObject.activeSelf) continue;
+			child.localPosition = new Vector3(0f, -cellHeight * index, child.localPosition.z);
 			index++;
 		}
 	}

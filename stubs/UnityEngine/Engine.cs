@@ -141,7 +141,7 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		// The key is down (GetKeyDown and GetKey) in the next frame.
+		// The key is down (GetKeyDown) in the next frame.
 		public static void PressKey(KeyCode key) {
 			Input.Press(key);
 		}

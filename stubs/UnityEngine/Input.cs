@@ -40,8 +40,6 @@ namespace UnityEngine {
 
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 
-		public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
-
 		public static Touch[] touches {
 			get { return (Touch[])s_Touches.Clone(); }
 		}

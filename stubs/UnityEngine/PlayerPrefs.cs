@@ -38,11 +38,6 @@ namespace UnityEngine {
 			Save();
 		}
 
-		public static void DeleteKey(string key) {
-			if (Entries.Remove(key))
-				Save();
-		}
-
 		public static void DeleteAll() {
 			Entries.Clear();
 			Save();
