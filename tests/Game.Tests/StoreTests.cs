@@ -169,14 +169,14 @@ public class StoreTests
 	{
 		Play p = new Play();
 		p.Run("wait 2", "click IAP", "wait 1");
-		ThroughLocalProxy(() => {
+		using (new LocalWeb(true)) {
 			p.Run("click Pack1");
 			Assert.Contains("popup: Purchase Failed", p.RunUntil(o => o.Contains("popup:")));
 			Assert.Equal(0, PlayerData.currency);
 			Muneris.VirtualStore.VirtualStore.TestPaysNext = true;
 			p.Run("click PopUpClose", "click Pack1");
 			Assert.Contains("popup: Thank you for your purchase!30000 Coins received!", p.RunUntil(o => o.Contains("popup:")));
-		});
+		}
 		Assert.Equal(30000, PlayerData.currency);
 	}
 
@@ -185,11 +185,11 @@ public class StoreTests
 	{
 		Play p = new Play();
 		p.Run("wait 2", "click CharacterStore", "wait 1", "click closeTutorial", "click previousCharacter");
-		ThroughLocalProxy(() => {
+		using (new LocalWeb(true)) {
 			Muneris.VirtualStore.VirtualStore.TestPaysNext = true;
 			p.Run("click buyCharacter");
 			p.RunUntil(o => PlayerData.getCharacterUnlocked("Uran"));
-		});
+		}
 		Assert.True(PlayerData.getCharacterUnlocked("Uran"));
 		Assert.Equal("Uran", PlayerData.currentCharacter);
 	}
@@ -291,38 +291,5 @@ public class StoreTests
 		p.Run("menu GameController Delete All Saves");
 		Assert.Equal(0, PlayerData.currency);
 		Assert.Equal(0, PlayerData.gems);
-	}
-
-	// A local stand-in for the network on 127.0.0.1, set as http_proxy while BODY runs: it answers 200 to each
-	// request, and stops with the body (or after 30 seconds).
-	static void ThroughLocalProxy(Action body)
-	{
-		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		CancellationTokenSource stop = new CancellationTokenSource(TimeSpan.FromSeconds(30));
-		Task server = Task.Run(async () => {
-			byte[] ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
-			try {
-				while (!stop.IsCancellationRequested) {
-					using (TcpClient client = await listener.AcceptTcpClientAsync(stop.Token))
-					using (NetworkStream stream = client.GetStream()) {
-						StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-						while (!string.IsNullOrEmpty(await reader.ReadLineAsync(stop.Token))) { }
-						await stream.WriteAsync(ok, stop.Token);
-					}
-				}
-			} catch (OperationCanceledException) {
-			} catch (SocketException) {
-			}
-		});
-		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
-		try {
-			body();
-		} finally {
-			Environment.SetEnvironmentVariable("http_proxy", null);
-			stop.Cancel();
-			listener.Stop();
-			server.Wait(TimeSpan.FromSeconds(5));
-		}
 	}
 }
