@@ -23,6 +23,7 @@ public static partial class Game_Kitty
 		GameCharSceneSetting setting = Object(null, "GameCharSceneSetting").AddComponent<GameCharSceneSetting>();
 		setting.localization = localization;
 		setting.GameCharSceneInfoList.Add(SceneInfo());
+		// The prices were filled in the editor with the setting's own "Add Default Values" menu.
 		typeof(GameCharSceneSetting).GetMethod("addDefaultValues", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(setting, null);
 		DevicesLanguageChecking languageChecking = Object(null, "DevicesLanguageChecking").AddComponent<DevicesLanguageChecking>();
 		languageChecking.localization = localization;
