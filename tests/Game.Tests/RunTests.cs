@@ -189,6 +189,34 @@ public class RunTests
 	}
 
 	[Fact]
+	public void InvisibleRunnerPassesObstaclesItDidNotMeet()
+	{
+		Play p = new Play();
+		p.Run("wait 2", "click TapToStart", "wait 7");
+		Gc.powerupEvent(PowerupsController.PowerupType.Invisible, Vector3.zero, 0f);
+		string shown = p.Run("wait 1", "show");
+		Assert.Contains("puInvis: pu_invis", shown);
+		string past = p.Run("wait 5", "show");
+		Assert.Contains("state: playing", past);
+		Assert.True(Figure(past, "distance") > 170);
+	}
+
+	[Fact]
+	public void AheadRunEndsItsDistanceOnWhateverItPicksUp()
+	{
+		Play p = new Play();
+		p.Run("wait 2");
+		PlayerData.utilsAhead2500 = 1;
+		p.Run("click TapToStart", "wait 2");
+		int start = Gc.playerController.distanceTravelled;
+		p.Run("click boost2500");
+		for (int i = 0; i < 120 && Gc.playerController.isBoosting; i++)
+			p.Run("wait 0.5");
+		Assert.False(Gc.playerController.isBoosting);
+		Assert.InRange(Gc.playerController.distanceTravelled - start, 2500, 2600);
+	}
+
+	[Fact]
 	public void PausesAndResumes()
 	{
 		Play p = new Play();

@@ -972,6 +972,10 @@ public class PlayerController : MonoBehaviour
 	public void startBoost()
 	{
 		_isBoosting = true;
+		if (_boostDistanceTarget > _distance)
+		{
+			return;		// an Ahead run keeps its end when a Boost is picked up on the way
+		}
 		if (gameController != null && gameController.ahead2500Active)
 		{
 			_boostDistanceTarget = _distance + 2500f;
