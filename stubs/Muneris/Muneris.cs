@@ -158,6 +158,12 @@ namespace Muneris
 			Dispatch<Takeover.ITakeoverCallback>(c => c.OnTakeoveRequestEnd(takeoverEvent));
 		}
 
+		public static void DeliverTakeoverFailed(string eventName)
+		{
+			Takeover.TakeoverEvent takeoverEvent = new Takeover.TakeoverEvent(eventName);
+			Dispatch<Takeover.ITakeoverCallback>(c => c.OnTakeoverFail(takeoverEvent, new Takeover.TakeoverException()));
+		}
+
 		public static void DeliverNewAppVersion(string storeUrl)
 		{
 			AppVersionCheck.NewAppVersion newAppVersion = new AppVersionCheck.NewAppVersion(storeUrl);

@@ -58,8 +58,10 @@ public class ServicesTests
 		Assert.Equal(2, events.Count(e => e == "Feature"));
 	}
 
-	[Fact]
-	public void TakeoverStopsTheGameUntilDismissed()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TakeoverStopsTheGameUntilDismissedOrFailed(bool fails)
 	{
 		Play p = new Play();
 		p.Run("wait 1", "click TapToStart", "wait 2");
@@ -71,7 +73,10 @@ public class ServicesTests
 		Assert.True(AudioListener.pause);
 		Assert.Contains("state: playing", shown);
 		Assert.Equal(score, GameController.GetInstance().currentScore);
-		Muneris.Muneris.DeliverTakeoverDismissed("Ads");
+		if (fails)
+			Muneris.Muneris.DeliverTakeoverFailed("Ads");
+		else
+			Muneris.Muneris.DeliverTakeoverDismissed("Ads");
 		Assert.False(MunerisController.GetInstance().isShowingAD);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Contains("state: pauseMenu", p.Run("click Pause", "show"));
