@@ -12,13 +12,14 @@ public sealed class Play
 	public readonly GamePlayer Player;
 	public readonly string Data;
 
-	public Play(string data = null, int seed = 1)
+	// CULTURE is this machine's language (the device language the game reads); numbers and dates stay invariant.
+	public Play(string data = null, int seed = 1, string scene = "Game_Kitty", string culture = "en-US")
 	{
-		CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+		CultureInfo.CurrentUICulture = new CultureInfo(culture);
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Data = data ?? NewData();
 		Player = new GamePlayer(_out);
-		Player.Start("Game_Kitty", seed, Data);
+		Player.Start(scene, seed, Data);
 	}
 
 	public static string NewData()

@@ -10,23 +10,6 @@ using Xunit;
 // the TestPool scene and the small behaviours.
 public class RestTests
 {
-	// The player started on a scene with this machine's locale set to culture.
-	static GamePlayer Start(StringWriter output, string scene, string culture)
-	{
-		CultureInfo.CurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo(culture);
-		GamePlayer player = new GamePlayer(output);
-		player.Start(scene, 1, Play.NewData());
-		return player;
-	}
-
-	static string Run(GamePlayer player, StringWriter output, params string[] commands)
-	{
-		int start = output.GetStringBuilder().Length;
-		foreach (string c in commands)
-			player.Run(c);
-		return output.ToString().Substring(start);
-	}
-
 	static void RunUntil(Play p, GameController.gameState state)
 	{
 		for (int i = 0; i < 120 && GameController.GetCurrentGameState() != state; i++)
@@ -55,15 +38,14 @@ public class RestTests
 	[Fact]
 	public void LanguageFollowsTheDeviceAndSwitchesWithItsFonts()
 	{
-		StringWriter output = new StringWriter();
-		GamePlayer player = Start(output, "Game_Kitty", "ja-JP");
-		Assert.Contains("label UI Root/TitleView/TapToStartLabel: タップしてスタート\n", Run(player, output, "wait 1", "show"));
+		Play p = new Play(culture: "ja-JP");
+		Assert.Contains("label UI Root/TitleView/TapToStartLabel: タップしてスタート\n", p.Run("wait 1", "show"));
 		UIFont kitty = Find<DynamicFontChanger>("Localization").replacefonts_64[0];
 		Assert.Equal("Arial_64Kitty_64_Dynamic", kitty.replacement.name);
 
-		player.Run("send DevicesLanguageChecking updateLanguage Japanese");
+		p.Run("send DevicesLanguageChecking updateLanguage Japanese");
 		Assert.Equal("Chinese_64", kitty.replacement.name);
-		Assert.Contains("label UI Root/TitleView/TapToStartLabel: Tap to start\n", Run(player, output, "send DevicesLanguageChecking updateLanguage English", "show"));
+		Assert.Contains("label UI Root/TitleView/TapToStartLabel: Tap to start\n", p.Run("send DevicesLanguageChecking updateLanguage English", "show"));
 		Assert.Equal("Arial_64Kitty_64_Dynamic", kitty.replacement.name);
 		Assert.Equal("English", Localization.instance.currentLanguage);
 		Assert.Equal("Chinese_64", LocalizedFontSettings.Fonts["Japanese"].name);
@@ -285,14 +267,13 @@ public class RestTests
 	[Fact]
 	public void TestPoolHandsOutAndTakesBack()
 	{
-		StringWriter output = new StringWriter();
-		GamePlayer player = Start(output, "TestPool", "en-US");
-		Assert.Contains("gui: MAX:10\ngui: USE:0\ngui: FRE:10\n", Run(player, output, "show"));
-		Assert.Contains("gui: MAX:10\ngui: USE:2\ngui: FRE:8\n", Run(player, output, "gui GET", "gui GET", "show"));
+		Play p = new Play(scene: "TestPool");
+		Assert.Contains("gui: MAX:10\ngui: USE:0\ngui: FRE:10\n", p.Run("show"));
+		Assert.Contains("gui: MAX:10\ngui: USE:2\ngui: FRE:8\n", p.Run("gui GET", "gui GET", "show"));
 		Vector3[] placed = Engine.AllGameObjects().Where(g => g.name == "PoolItem(Clone)" && g.activeSelf).Select(g => g.transform.position).ToArray();
 		Assert.Equal(2, placed.Length);
 		Assert.All(placed, v => Assert.True(Math.Abs(v.x) <= 5f && v.y == 0f && Math.Abs(v.z) <= 5f && v != Vector3.zero));
-		Assert.Contains("gui: MAX:10\ngui: USE:1\ngui: FRE:9\n", Run(player, output, "gui REL", "show"));
+		Assert.Contains("gui: MAX:10\ngui: USE:1\ngui: FRE:9\n", p.Run("gui REL", "show"));
 	}
 
 	[Fact]
