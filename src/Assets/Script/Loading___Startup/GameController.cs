@@ -1669,8 +1669,6 @@ public class GameController : MonoBehaviour {
     }
 
 	private void removeListener () {
-        PurchaseController.OnMoneyReceived -= onIAPMoneyReceived;
-        PurchaseController.OnGemReceived -= onIAPGemReceived;
         RoadController.OnThemeChangeCompleted -= onThemeChangeCompleted;
         DailyBonusController.OnFinishGetBonusGift -= onFinishGetBonusGift;
         PurchaseController.OnPurchasedCharNotEnoughCoins -= onPurchaseCharNotEnoughCoins;
@@ -1686,7 +1684,6 @@ public class GameController : MonoBehaviour {
         RatePopUpBtn.OnAskForReviewRemindLater -= askForReviewRemindLater;
         MissionsController.OnMissionUnlocked -= unlockMission;
         CoinController.CoinEvent -= coinEvent;
-        PlayerController.PlayerEvent -= playerEvent;
         PowerupsController.PowerupEvent -= powerupEvent;
         DialogController.OnDialogClicked -= onDialogClicked;
     }
