@@ -194,7 +194,7 @@ public class StoreTests
 		Assert.Equal("Uran", PlayerData.currentCharacter);
 	}
 
-	// The continue screen's pack: the smallest pack that covers the missing coins.
+	// The continue screen's pack, when a run dies with an empty purse: the smallest pack that covers the missing coins.
 	[Theory]
 	[InlineData(100, "Pack1")]
 	[InlineData(50000, "Pack2")]
@@ -204,7 +204,7 @@ public class StoreTests
 		Play p = new Play();
 		p.Run("wait 2");
 		GameController.GetInstance().continuePrice = continuePrice;
-		p.Run("send GameController setContinueIAPBtn ContinueIAP");
+		Assert.Contains("state: askForContinue", p.Run("click TapToStart", "wait 11", "show"));
 		IAPBtn btn = UnityEngine.Engine.AllGameObjects().First(g => g.name == "ContinueIAP").GetComponent<IAPBtn>();
 		Assert.Equal(pack, btn.iapType.ToString());
 	}

@@ -36,7 +36,8 @@ public static partial class Game_Kitty
 		Pack(_views[UIViewType.CharacterStore], "FreeCoinsFromCharStore", IAPBtn.IAPType.FreeCoinsFromCharStore);
 		GameObject title = _views[UIViewType.Title];
 		Pack(title, "FreeCoinsFromTitle", IAPBtn.IAPType.FreeCoinsFromTitle);
-		Pack(_views[UIViewType.AskForContinue], "ContinueIAP", IAPBtn.IAPType.Pack1);
+		IAPBtn continueIAP = Pack(_views[UIViewType.AskForContinue], "ContinueIAP", IAPBtn.IAPType.Pack1);
+		GameController.OnGameStateChanged += (from, to) => { if (to == GameController.gameState.askForContinue) _gc.setContinueIAPBtn(continueIAP); };
 
 		GameObject energyObject = GameObject.Find("EnergyController");
 		EnergyController energy = energyObject.GetComponent<EnergyController>();
