@@ -12,8 +12,12 @@ public class GlobalSettings : MonoBehaviour
 
 	// Stamina: a full bar, drained each second of running, a share of the full bar lost on each stumble,
 	// the stamina a pickup gives and the countdown (RoadController counts 1/speed per road cell) between pickups.
+	// That countdown runs down about an eighth a second, so in a run without stumbles the first drink (countdown
+	// 10) comes after some 70 to 85 s and one every 40 s after it. A 60 bar drained 0.3 a second lasts 200 s: the
+	// first drink is reached with two thirds of the bar left, and each drink (20) gives more than the 12 drained
+	// until the next, so a careful runner keeps going; stumbles (6 each) and missed drinks still wear it down.
 	public float staminaPerGame = 60.0f;
-	public float staminaDrainPerSecond = 1.0f;
+	public float staminaDrainPerSecond = 0.3f;
 	public float staminaPenaltyOnStumble = 0.1f;
 	public float staminaPerPowerup = 20.0f;
 	public float staminaSpawnTime = 5.0f;

@@ -111,16 +111,27 @@ public class RunTests
 		Assert.Matches("DeathReason: (Bang! and the bird is gone.|My legs! I can't feel my legs!|Ouch.)", hit);
 	}
 
+	// Stamina drains 0.3 a second; a runner who stumbles nowhere (kept invisible here, with no continues) reaches
+	// the first drink with at least a fifth of the bar left.
 	[Fact]
 	public void StaminaDrainsAndEndsTheRun()
 	{
 		Play p = new Play();
 		string first = p.Run("wait 2", "click TapToStart", "wait 3", "show");
 		string second = p.Run("wait 2", "show");
-		Assert.InRange(Figure(first, "stamina") - Figure(second, "stamina"), 1.9f, 2.1f);
-		Assert.InRange(Figure(second, "StaminaBar"), 0.8f, 0.95f);
-		Gc._CurrentStamina = 0.5f;
-		string over = p.Run("wait 3", "show", "click MissionReport", "wait 1", "click GameOver", "show");
+		Assert.InRange(Figure(first, "stamina") - Figure(second, "stamina"), 0.55f, 0.65f);
+		Assert.InRange(Figure(second, "StaminaBar"), 0.96f, 0.99f);
+		float left = Gc._CurrentStamina;
+		for (int i = 0; i < 200 && Gc._CurrentStamina <= left && GameController.GetCurrentGameState() == GameController.gameState.playing; i++) {
+			left = Gc._CurrentStamina;
+			Gc.playerController.makeInvisible(true);
+			p.Run("wait 1");
+		}
+		Assert.Equal(GameController.gameState.playing, GameController.GetCurrentGameState());
+		Assert.True(Gc._CurrentStamina > left);
+		Assert.True(left >= GlobalSettings.GetInstance().staminaPerGame / 5f, "stamina left at the first drink: " + left);
+		Gc._CurrentStamina = 0.15f;
+		string over = p.Run("wait 3", "show", "click MissionReport", "wait 1", "key Escape", "wait 1", "click GameOver", "show");
 		Assert.Contains("state: askForContinue", over);
 		Assert.Equal(PlayerController.playerCollisionResult.noStamina, Gc.playerController.deathReason);
 		Assert.Contains("DeathReason: Out of breath! Grab the stamina drinks to keep running.", over);
