@@ -207,9 +207,9 @@ public class MunerisController: MonoBehaviour
 					yield return null;
 				while (reportEventsWaitFrames && reportEventsOnHold)
 					yield return null;
-				LogController.Log ("Reporting app event: "+(appEvents[appEvents.Count - 1] as string));
-		    	Muneris.AppEvent.AppEvents.Report((string)appEvents[appEvents.Count - 1]);
-				appEvents.RemoveAt(appEvents.Count - 1);
+				LogController.Log ("Reporting app event: "+(appEvents[0] as string));
+		    	Muneris.AppEvent.AppEvents.Report((string)appEvents[0]);
+				appEvents.RemoveAt(0);
 				if (reportEventsWaitFrames)
 					yield return null; // Wait for a frame before reporting the next event
 			}
@@ -227,10 +227,10 @@ public class MunerisController: MonoBehaviour
 					yield return null;
 				while (reportEventsWaitFrames && reportEventsOnHold)
 					yield return null;
-				LogController.Log("Reporting app event: "+(appEventParams[appEventParams.Count - 1] as AppEventParams).name);
-				Debug.Log((appEventParams[appEventParams.Count - 1] as AppEventParams).name + " "+(appEventParams[appEventParams.Count - 1] as AppEventParams).param);
-			    Muneris.AppEvent.AppEvents.Report((appEventParams[appEventParams.Count - 1] as AppEventParams).name, (appEventParams[appEventParams.Count - 1] as AppEventParams).param);
-				appEventParams.RemoveAt(appEventParams.Count - 1);
+				LogController.Log("Reporting app event: "+(appEventParams[0] as AppEventParams).name);
+				Debug.Log((appEventParams[0] as AppEventParams).name + " "+(appEventParams[0] as AppEventParams).param);
+			    Muneris.AppEvent.AppEvents.Report((appEventParams[0] as AppEventParams).name, (appEventParams[0] as AppEventParams).param);
+				appEventParams.RemoveAt(0);
 				if (reportEventsWaitFrames)
 					yield return null; // Wait for a frame before reporting the next event
 			}  

@@ -1,12 +1,21 @@
-// Stand-in for UnityEngine (the Unity engine): what is drawn - Renderer, Material, Texture, Texture2D, TextAsset, ParticleSystem, colliders and Gizmos - as state only, nothing is drawn. Not the real engine.
+// Stand-in for UnityEngine (the Unity engine): what is drawn - Renderer, MeshRenderer, Shader, Material, Texture, Texture2D, TextAsset, ParticleSystem, colliders and Gizmos - as state only, nothing is drawn. Not the real engine.
 using System;
 
 namespace UnityEngine {
+	public class Shader : Object {
+		// The shader of that name; nothing is drawn here, so it is only its name.
+		public static Shader Find(string name) {
+			Shader shader = new Shader();
+			shader.name = name;
+			return shader;
+		}
+	}
+
 	public class Material : Object {
 		Texture m_MainTexture;
 
-		// Unity 4's Material(string contents): a material from a shader's source; nothing is drawn here, so it starts blank.
-		public Material(string contents) {
+		// A material drawn with SHADER; nothing is drawn here, so it starts blank.
+		public Material(Shader shader) {
 		}
 
 		internal Material(Material source) {
@@ -17,7 +26,7 @@ namespace UnityEngine {
 		public Texture mainTexture { get { return m_MainTexture; } set { m_MainTexture = value; } }
 	}
 
-	public class Renderer : Component {
+	public abstract class Renderer : Component {
 		bool m_Enabled = true;
 		Material m_SharedMaterial;
 		[NonSerialized] bool m_OwnsMaterial;
@@ -42,6 +51,9 @@ namespace UnityEngine {
 			}
 			set { sharedMaterial = value; }
 		}
+	}
+
+	public class MeshRenderer : Renderer {
 	}
 
 	public class Texture : Object {

@@ -41,10 +41,8 @@ public class RestTests
 		Play p = new Play(culture: "ja-JP");
 		Assert.Contains("label UI Root/TitleView/TapToStartLabel: タップしてスタート\n", p.Run("wait 1", "show"));
 		UIFont kitty = Find<DynamicFontChanger>("Localization").replacefonts_64[0];
-		Assert.Equal("Arial_64Kitty_64_Dynamic", kitty.replacement.name);
-
-		p.Run("send DevicesLanguageChecking updateLanguage Japanese");
 		Assert.Equal("Chinese_64", kitty.replacement.name);
+
 		Assert.Contains("label UI Root/TitleView/TapToStartLabel: Tap to start\n", p.Run("send DevicesLanguageChecking updateLanguage English", "show"));
 		Assert.Equal("Arial_64Kitty_64_Dynamic", kitty.replacement.name);
 		Assert.Equal("English", Localization.instance.currentLanguage);
@@ -68,7 +66,7 @@ public class RestTests
 		checking.debugLanguage = debugLanguage;
 		Engine.EndLoad();
 		Assert.Equal(language, Localization.instance.currentLanguage);
-		Assert.Equal(debugLanguage != null ? "Chinese_64" : "Arial_64Kitty_64_Dynamic", DynamicFontChanger.Instance.replacefonts_64[0].replacement.name);
+		Assert.Equal(language == "Japanese" ? "Chinese_64" : "Arial_64Kitty_64_Dynamic", DynamicFontChanger.Instance.replacefonts_64[0].replacement.name);
 	}
 
 	[Fact]

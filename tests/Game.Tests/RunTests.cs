@@ -108,7 +108,7 @@ public class RunTests
 		Assert.True(Figure(jumped, "distance") > 275);
 		Assert.Contains("state: askForContinue", hit);
 		Assert.Equal(PlayerController.playerCollisionResult.hitBomb, Gc.playerController.deathReason);
-		Assert.Matches("DeathReason: (Bang! and the bird is gone.|My legs! I can't feel my legs!|Ouch.)", hit);
+		Assert.Matches("DeathReason: (Bang! and the bird is gone.|My legs! I can't feel my legs!|Ouch.|Jump or lean to avoid bombs!)", hit);
 	}
 
 	// Stamina drains 0.3 a second; a runner who stumbles nowhere (kept invisible here, with no continues) reaches
@@ -151,7 +151,7 @@ public class RunTests
 		Assert.Equal(Figure(asked, "score"), PlayerData.highestScore);
 		Assert.Equal(Figure(asked, "distance"), PlayerData.longestRun);
 		string gameOver = p.Run("click GameOver", "show");
-		Assert.Matches("DeathReason: (Face first into the barrier. Swipe up to jump!|That wall was not going to move.|Up and over next time!)", gameOver);
+		Assert.Matches("DeathReason: (Face first into the barrier. Swipe up to jump!|That wall was not going to move.|Up and over next time!|Swipe up to jump over the barriers!)", gameOver);
 		p.NoErrors();
 	}
 

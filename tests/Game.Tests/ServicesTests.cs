@@ -238,7 +238,7 @@ public class ServicesTests
 		m.Report("second");
 		Assert.Empty(Muneris.AppEvent.AppEvents.Reported);
 		p.Run("click Store", "wait 1");
-		Assert.Equal(new[] { "second", "first" }, Muneris.AppEvent.AppEvents.Reported);
+		Assert.Equal(new[] { "first", "second" }, Muneris.AppEvent.AppEvents.Reported);
 		m.Report("third");
 		p.Run("click MainMenu", "wait 1", "click TapToStart", "wait 3");
 		Assert.DoesNotContain("third", Muneris.AppEvent.AppEvents.Reported);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -45,9 +47,40 @@ public class StartTests
 		Engine.Reset(data);
 		PlayerPrefs.SetString("saveVersion", "1");
 		PlayerPrefs.SetString("highestScore", new TEA().Encrypt("1234", SystemInfo.deviceUniqueIdentifier));
+		PlayerPrefs.SetString("availableCoins", new TEA().Encrypt("700", SystemInfo.deviceUniqueIdentifier));
+		PlayerPrefs.SetString("availableGems", new TEA().Encrypt("9", SystemInfo.deviceUniqueIdentifier));
+		PlayerPrefs.SetString("referralCodeShared", new TEA().Encrypt("True", SystemInfo.deviceUniqueIdentifier));
 		PlayerPrefs.Save();
 		new Play(data);
 		Assert.Equal("2", PlayerPrefs.GetString("saveVersion"));
 		Assert.Equal(1234, PlayerData.highestScore);
+		Assert.Equal(700, PlayerData.currency);
+		Assert.Equal(9, PlayerData.gems);
+		Assert.True(PlayerData.referralCodeShared);
+	}
+
+	// The static events' handlers that are static methods or belong to a destroyed object.
+	static List<string> Handlers()
+	{
+		List<string> handlers = new List<string>();
+		foreach (System.Type t in typeof(GameController).Assembly.GetTypes())
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (f.GetValue(null) is System.Delegate d)
+					foreach (System.Delegate h in d.GetInvocationList())
+						if (h.Target == null || h.Target is Object o && o == null)
+							handlers.Add(t.Name + "." + f.Name + " -> " + h.Method.Name + (h.Target == null ? "" : " (destroyed)"));
+		handlers.Sort();
+		return handlers;
+	}
+
+	[Fact]
+	public void ASceneReloadLeavesNoHandlerBehind()
+	{
+		Play p = new Play();
+		p.Run("wait 2", "click TapToStart", "wait 3", "click Pause", "click MainMenu", "wait 1");
+		List<string> before = Handlers();
+		Application.LoadLevel("Game_Kitty");
+		p.Run("wait 2", "click TapToStart", "wait 3", "click Pause", "click MainMenu", "wait 1");
+		Assert.Equal(before, Handlers());
 	}
 }

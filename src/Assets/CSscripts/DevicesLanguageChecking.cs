@@ -56,7 +56,7 @@ public class DevicesLanguageChecking : MonoBehaviour{
                 break;
             case SystemLanguage.Chinese:
                 usingLanguage = "Chinese";
-                string lang = _Native_getDeviceLanguage();
+                string lang = Application.platform == RuntimePlatform.Android ? _Native_getDeviceLanguage() : string.Empty;
                 if (lang.StartsWith("zh_CN"))
                 {
                     usingLanguage = "Sim_Chinese";
@@ -108,6 +108,7 @@ public class DevicesLanguageChecking : MonoBehaviour{
         }
 
         localization.currentLanguage = updateLanguage;
+        switchFontAtlas(updateLanguage);
     }
 
     void switchFontAtlas(string language)

@@ -9,7 +9,7 @@ public class UpgradeBtnController : MonoBehaviour{
         Shield,
     }
 
-    private static bool _openedInfoDesc = false;
+    private bool _openedInfoDesc = false;
 
     public static event System.Action<UtilityType, bool> OnUtilEquiped;
 

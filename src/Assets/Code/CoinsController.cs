@@ -128,6 +128,12 @@ public class CoinsController : MonoBehaviour
 		audio.volume = PlayerData.settingsSoundVolume;
 	}
 
+	void OnDestroy()
+	{
+		CoinController.CoinEvent -= coinEvent;
+		PlayerData.OnSoundVolumeChanged -= onSoundVolumeChanged;
+	}
+
 	void onSoundVolumeChanged(float v) {
 		audio.volume = v;
 	}

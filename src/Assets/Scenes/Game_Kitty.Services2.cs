@@ -72,7 +72,8 @@ public static partial class Game_Kitty
 		ranking.tc_Loading.enabled = false;
 		ranking.facebookBtnGenTran = Object(view, "FriendList").transform;
 		ranking.uiDragCam = Object(view, "FriendListCamera").AddComponent<UIDraggableCamera>();
-		ranking.userMaterial = new Material("UserPic");
+		ranking.userMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+		ranking.userMaterial.name = "UserPic";
 
 		GameObject row = Prefab("FacebookFriendRow");
 		row.AddComponent<UIDragCamera>();

@@ -15,7 +15,7 @@ public static class TestPool
 		prefabs.SetActive(false);
 		GameObject item = new GameObject("PoolItem");
 		item.transform.parent = prefabs.transform;
-		item.AddComponent<Renderer>();
+		item.AddComponent<MeshRenderer>();
 
 		new GameObject("Test_Pool").AddComponent<Test_Pool>().prefab = item;
 

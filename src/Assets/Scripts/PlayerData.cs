@@ -16,8 +16,10 @@ public static class PlayerData
 			"totalDistance",
 			"totalCoins",
 			"aCoins",
+			"availableCoins",
 			"totalGems",
 			"aGems",
+			"availableGems",
 			"highestMultiplier",
 			"settingsSensitivity",
 			"settingsSoundVolume",
@@ -55,6 +57,7 @@ public static class PlayerData
 			"referralCode",
 			"referredFriends",
 			"referralCodeEntered",
+			"referralCodeShared",
 
 		});
 	

@@ -54,6 +54,10 @@ public class ReferralController : MonoBehaviour , Muneris.IMunerisCallback , IFa
 		StartCoroutine(TestConnection());
 	}
 
+	void OnDestroy(){
+		Muneris.Muneris.RemoveCallback (this);
+	}
+
 	// Use this for initialization
 	void Start () {
 		Muneris.Muneris.AddCallback (this);

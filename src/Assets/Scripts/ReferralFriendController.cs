@@ -21,6 +21,11 @@ public class ReferralFriendController : MonoBehaviour
 		ReferralController.OnReferralReward += onReferralReward;
 		ReferralController.OnNewFriends += onNewFriends;
 	}
+
+	void OnDestroy(){
+		ReferralController.OnReferralReward -= onReferralReward;
+		ReferralController.OnNewFriends -= onNewFriends;
+	}
 	
 	void onReferralReward(List<ReferralReward> rrs){
 		string s = string.Empty;

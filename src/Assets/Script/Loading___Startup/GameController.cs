@@ -1092,7 +1092,7 @@ public class GameController : MonoBehaviour {
 
 		_AchievedMissionCount = currentMultiplier;
 		_CurrentCoins = 0;
-        _currentGems = 0;
+        _CurrentGems = 0;
 		_CurrentScore = 0;
         _CurrentStamina = GlobalSettings.GetInstance().staminaPerGame;
 
@@ -1179,6 +1179,8 @@ public class GameController : MonoBehaviour {
                     
                     case GuiEvents.GuiEventType.TapToStart:
                     {
+                        if (_isPreparingRun) break;
+
                         if (checkEnergy) 
                         {
                             if (PlayerData.energy <= 0) 
@@ -1561,7 +1563,7 @@ public class GameController : MonoBehaviour {
 	}
 	
 	private string getDeathReasonDescriptionKey () {
-		int r = UnityEngine.Random.Range(1, 4);
+		int r = UnityEngine.Random.Range(1, 5);
 		switch (playerController.deathReason) {
 			case (PlayerController.playerCollisionResult.hitBomb):
 				if (r == 1) return "Bang! and the bird is gone.";
@@ -1669,6 +1671,8 @@ public class GameController : MonoBehaviour {
     }
 
 	private void removeListener () {
+        PurchaseController.OnMoneyReceived -= onIAPMoneyReceived;
+        PurchaseController.OnGemReceived -= onIAPGemReceived;
         RoadController.OnThemeChangeCompleted -= onThemeChangeCompleted;
         DailyBonusController.OnFinishGetBonusGift -= onFinishGetBonusGift;
         PurchaseController.OnPurchasedCharNotEnoughCoins -= onPurchaseCharNotEnoughCoins;
@@ -1684,6 +1688,7 @@ public class GameController : MonoBehaviour {
         RatePopUpBtn.OnAskForReviewRemindLater -= askForReviewRemindLater;
         MissionsController.OnMissionUnlocked -= unlockMission;
         CoinController.CoinEvent -= coinEvent;
+        PlayerController.PlayerEvent -= playerEvent;
         PowerupsController.PowerupEvent -= powerupEvent;
         DialogController.OnDialogClicked -= onDialogClicked;
     }

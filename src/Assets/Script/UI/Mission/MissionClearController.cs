@@ -104,8 +104,8 @@ public class MissionClearController : MonoBehaviour {
 						clearTween[i].gameObject.SetActive(true);
 						clearTween[i].Reset();
 						clearTween[i].Play(true);
-						AudioController.GetInstance().audio.PlayOneShot(AudioContainer.getAudioClip(missionClearSFX));
 					}
+					AudioController.GetInstance().audio.PlayOneShot(AudioContainer.getAudioClip(missionClearSFX));
 					
 				}
 				else
@@ -147,6 +147,8 @@ public class MissionClearController : MonoBehaviour {
 				else
 				{
 					MenuController.GetInstance().RemoveView(UIViewType.MissionClear);
+					startAddGems = false;
+					startClearTween = false;
 				}
 				
 			}
