@@ -225,6 +225,7 @@ public class RoadController : MonoBehaviour
 		_createdCells = tutorialEnabled ? -25 : 0;
 		_createdCellsSinceLastCorner = 0;
 		_maxCellType = 0;
+		_newThemeRespite = 0;
 
 		releaseAllCells();
 		_lastCreatedCell = null;
@@ -778,6 +779,8 @@ public class RoadController : MonoBehaviour
 				if (roadCells[i].isTunnelInterior == true)
 				{
 					IPoolItem item = _tilesTunnelInterior.items.Find(delegate(IPoolItem j) {return j.prefabInstance == roadCells[i].mesh;});
+					if (item == null)
+						roadThemes[roadThemesIndex].releaseTile(roadCells[i]);
 					_tilesTunnelInterior.release(item);
 				}
 				else

@@ -60,6 +60,22 @@ public class RunTests
 	}
 
 	[Fact]
+	public void SwipesBegunInTheInvalidRegionAreIgnored()
+	{
+		Play p = new Play();
+		p.Run("wait 2");
+		InputController ic = InputController.GetInstance();
+		ic.checkInvalidBounds = true;
+		ic.TLInvalid = new GameObject("TLInvalid").transform;
+		ic.TLInvalid.position = Camera.main.ScreenToWorldPoint(new Vector3(300f, 300f, 10f));
+		ic.BRInvalid = new GameObject("BRInvalid").transform;
+		ic.BRInvalid.position = Camera.main.ScreenToWorldPoint(new Vector3(500f, 180f, 10f));
+		string shown = p.Run("click TapToStart", "wait 8", "swipe up", "wait 3", "show");
+		Assert.Contains("state: askForContinue", shown);
+		Assert.Equal(PlayerController.playerCollisionResult.noJumpObstacle, Gc.playerController.deathReason);
+	}
+
+	[Fact]
 	public void CoinsRaiseTheStarSegmentUntilAStumble()
 	{
 		Play p = new Play();

@@ -65,7 +65,7 @@ public class InputController : MonoBehaviour {
 		{
 			Vector3 topLeft = Camera.main.WorldToScreenPoint(TLInvalid.position);
 			Vector3 botRight = Camera.main.WorldToScreenPoint(BRInvalid.position);
-			_invalidRect = new Rect(topLeft.x, topLeft.y, Mathf.Abs(topLeft.x-botRight.x), Mathf.Abs(topLeft.y-botRight.y));
+			_invalidRect = new Rect(topLeft.x, botRight.y, Mathf.Abs(topLeft.x-botRight.x), Mathf.Abs(topLeft.y-botRight.y));
 			Debug.Log("invlaid rect: "+_invalidRect);
 		}
 
@@ -135,9 +135,9 @@ public class InputController : MonoBehaviour {
 						_currentFingerId = t.fingerId;
 						_v_startPosition = t.position;
 						_lastTouchPosition = _v_startPosition;
+						break;
 					}
 				}
-				break;
 			}
 		}
 
@@ -189,6 +189,10 @@ public class InputController : MonoBehaviour {
 						}
 					}
 					_lastTouchPosition = _v_currPosition;
+				}
+				else
+				{
+					_currentFingerId = -1;
 				}
 			}
 			else

@@ -98,7 +98,7 @@ public class CageController : MonoBehaviour
     void onSoundVolumeChanged(float v)
     {
 
-        _globalAudioVolume = audio.volume = v;
+        _globalAudioVolume = audio.volume = audio_player.volume = v;
 
     }
 
@@ -220,6 +220,7 @@ public class CageController : MonoBehaviour
             playIdle();
             return;
         }
+        _lastAlternateIndex = x;
 
 
         if (checkCanPlayAnimation())

@@ -40,6 +40,7 @@ public class FacebookRankingController : MonoBehaviour, Muneris.Facebook.IFacebo
 	void OnDestroy()
 	{
 		removeListener();
+		Muneris.Muneris.RemoveCallback(this);
 	}
 
 

@@ -80,6 +80,16 @@ public class BackButtonVideo : MonoBehaviour
 		
 	}
 
+	void Start ()
+	{
+		audioClip = AudioContainer.getAudioClip ("generic");
+	}
+
+	void OnEnable ()
+	{
+		belongState = _gameController.currentGameState;
+	}
+
 	void Awake ()
 	{
 		// Get a reference to the main GameController class
