@@ -42,11 +42,13 @@ public class RestTests
 		Assert.Contains("label UI Root/TitleView/TapToStartLabel: タップしてスタート\n", p.Run("wait 1", "show"));
 		UIFont kitty = Find<DynamicFontChanger>("Localization").replacefonts_64[0];
 		Assert.Equal("Chinese_64", kitty.replacement.name);
-
 		Assert.Contains("label UI Root/TitleView/TapToStartLabel: Tap to start\n", p.Run("send DevicesLanguageChecking updateLanguage English", "show"));
 		Assert.Equal("Arial_64Kitty_64_Dynamic", kitty.replacement.name);
 		Assert.Equal("English", Localization.instance.currentLanguage);
 		Assert.Equal("Chinese_64", LocalizedFontSettings.Fonts["Japanese"].name);
+
+		p.Run("send DevicesLanguageChecking updateLanguage Japanese");
+		Assert.Equal("Chinese_64", kitty.replacement.name);
 	}
 
 	[Theory]
