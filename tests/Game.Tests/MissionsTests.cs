@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using M = MissionsController.MissionList;
 
-// Issue #6: missions achieved in a run, their rewards, the missions screen, persistence and the multiplier,
+// Missions achieved in a run, their rewards, the missions screen, persistence and the multiplier,
 // GameCircle on Android and the mission-clear editor menu.
 public class MissionsTests
 {

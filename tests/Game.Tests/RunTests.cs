@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue #3: the run. With seed 1 the first run's road is the same each time: the jump at 114, the duck at 162,
+// The run. With seed 1 the first run's road is the same each time: the jump at 114, the duck at 162,
 // a right turn at 211, a Boost power-up in the right lane at 234, bombs in the left lane at 270 and in the
 // middle at 294, then a tunnel to the next theme.
 public class RunTests

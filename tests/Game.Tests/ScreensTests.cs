@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue #4: the screens follow the game's states, overlays stack, popups, the back button, quit, rating and links.
+// The screens follow the game's states, overlays stack, popups, the back button, quit, rating and links.
 public class ScreensTests
 {
 	const string DieAndReport = "click TapToStart;wait 11;click MissionReport;wait 1";

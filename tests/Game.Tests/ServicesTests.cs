@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-// Issue #7: Muneris events and callbacks, referral codes, the Facebook ranking and Google Play.
+// Muneris events and callbacks, referral codes, the Facebook ranking and Google Play.
 public class ServicesTests
 {
 	const string InstallId = "0123456789abcdef0123456789abcdef";

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue #2: the game starts at its main menu, and its saves last, are checked and are converted.
+// The game starts at its main menu, and its saves last, are checked and are converted.
 public class StartTests
 {
 	[Fact]

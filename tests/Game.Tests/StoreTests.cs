@@ -9,7 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
-// Issue #5: the store and the economy - items, power-up levels, gear, characters, coin packs, local prices,
+// The store and the economy - items, power-up levels, gear, characters, coin packs, local prices,
 // energy, the daily bonus, the editor menus and cheats.
 public class StoreTests
 {

@@ -1,4 +1,4 @@
-// The scene Game_Kitty, the missions' part: the mission-clear count, the missions controller and screen, the
+// The scene Game_Kitty, missions: the mission-clear count, the missions controller and screen, the
 // in-run mission button and reward popups, and each mission's achievement and reward.
 using UnityEngine;
 using M = MissionsController.MissionList;

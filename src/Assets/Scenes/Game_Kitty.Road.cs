@@ -1,4 +1,4 @@
-// The scene Game_Kitty, part two: the road, its themes and tiles, coins, bombs, power-ups and the characters.
+// The scene Game_Kitty, the road: its themes and tiles, coins, bombs, power-ups and the characters.
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// The scene Game_Kitty, the screens' part (#4): the property widgets, the resume countdown, the stats list's
+// The scene Game_Kitty, screens: the property widgets, the resume countdown, the stats list's
 // scroll bar.
 using UnityEngine;
 using E = GuiEvents.GuiEventType;

@@ -1,4 +1,5 @@
-// The scene Game_Kitty, part four: store, services, missions and the small controllers that live beside the game.
+// The scene Game_Kitty, services: the controllers that live beside the game (purchases, Muneris, dialogs, energy,
+// Google Play and GameCircle).
 using UnityEngine;
 
 public static partial class Game_Kitty

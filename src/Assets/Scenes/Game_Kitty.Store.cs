@@ -1,4 +1,4 @@
-// The scene Game_Kitty, part five: the store's items and power-ups, the character store and its gear, the coin
+// The scene Game_Kitty, the store: the store's items and power-ups, the character store and its gear, the coin
 // packs and their price tags, energy and the daily bonus.
 using UnityEngine;
 using E = GuiEvents.GuiEventType;

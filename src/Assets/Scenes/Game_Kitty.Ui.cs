@@ -1,4 +1,4 @@
-// The scene Game_Kitty, part three: the NGUI screens. A view per UIViewType, each a UIViewComponent with an
+// The scene Game_Kitty: the NGUI screens. A view per UIViewType, each a UIViewComponent with an
 // opening and a closing tween; buttons are named after the GuiEventType they send or the method they call.
 using UnityEngine;
 using System.Collections.Generic;
