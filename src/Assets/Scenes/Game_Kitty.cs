@@ -52,17 +52,17 @@ public static partial class Game_Kitty
 		ScreensScene();
 		StoreScene();
 		MissionsScene();
-		ServicesScene();
-		RestScene();
+		SocialScene();
+		DetailsScene();
 	}
 
-	// Each issue's part of the scene, in its own file (Game_Kitty.<Part>.cs).
+	// Each further part of the scene, in its own file (Game_Kitty.<Part>.cs).
 	static partial void RunScene();
 	static partial void ScreensScene();
 	static partial void StoreScene();
 	static partial void MissionsScene();
-	static partial void ServicesScene();
-	static partial void RestScene();
+	static partial void SocialScene();
+	static partial void DetailsScene();
 
 	// The one GameCharSceneInfo, keyed by the AppConfig's bundle id.
 	static GameCharSceneInfo SceneInfo()

@@ -6,9 +6,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue #8: language and fonts, atlas and font tools, music and the cage, continue by question, the utilities,
+// Language and fonts, atlas and font tools, music and the cage, continue by question, the utilities,
 // the TestPool scene and the small behaviours.
-public class RestTests
+public class DetailsTests
 {
 	static void RunUntil(Play p, GameController.gameState state)
 	{

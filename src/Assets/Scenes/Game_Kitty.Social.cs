@@ -1,11 +1,11 @@
-// The scene Game_Kitty, services: the referral screens, the Facebook ranking, the Google Play buttons, the
+// The scene Game_Kitty, social: the referral screens, the Facebook ranking, the Google Play buttons, the
 // free-coin offer and the promotion. Controllers that listen from the start of the game sit on objects of their
 // own (a view's children wake only when the view first shows); their widgets sit in the views.
 using UnityEngine;
 
 public static partial class Game_Kitty
 {
-	static partial void ServicesScene()
+	static partial void SocialScene()
 	{
 		Referral(_views[UIViewType.Referral]);
 		ReferralFriend(_views[UIViewType.Referral_friend]);

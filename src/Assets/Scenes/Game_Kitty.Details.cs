@@ -1,11 +1,11 @@
-// The scene Game_Kitty, part six: fonts and atlases, the music and the cage, continue by question and the small
+// The scene Game_Kitty, details: fonts and atlases, the music and the cage, continue by question and the small
 // behaviours beside the game.
 using UnityEngine;
 using System.Collections.Generic;
 
 public static partial class Game_Kitty
 {
-	static partial void RestScene()
+	static partial void DetailsScene()
 	{
 		Fonts();
 		Music();
