@@ -427,7 +427,7 @@ public class RoadController : MonoBehaviour
 			_placeStaminaCountdown -= 1.0f / GameController.GetInstance().playerController.playerSpeed;
 			if (gameController.checkStamina && _numITileConvert == 0 && _placeStaminaCountdown <= 0.0f)
 			{
-				float floorStaminaTime = (GlobalSettings.GetInstance().staminaPerPowerup + -_placeStaminaCountdown);
+				float floorStaminaTime = GlobalSettings.GetInstance().staminaPerPowerup - _placeStaminaCountdown;
 				_placeStaminaCountdown = GlobalSettings.GetInstance().staminaSpawnTime;
 				PowerupsController.GetInstance().attachStaminaToCell(_lastCreatedCell, floorStaminaTime);
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 public class CoinsController : MonoBehaviour
 {
 	public delegate void CoinControllerEventHandler();
-	public static CoinsController.CoinControllerEventHandler CoinControllerEvent;
+	public static CoinControllerEventHandler CoinControllerEvent;
 
 	public GameController gameController;
 

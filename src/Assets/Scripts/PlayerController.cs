@@ -656,8 +656,7 @@ public class PlayerController : MonoBehaviour
 		if (bomb == null || bomb.activeSelf == false || isAirborne || passesObstacles || _cellCleared)
 			return;
 
-		Vector3 feet = transform.position;
-		Vector3 offset = bomb.transform.position - feet;
+		Vector3 offset = bomb.transform.position - transform.position;
 		offset.y = 0f;
 		if (offset.magnitude > _BOMB_REACH)
 			return;

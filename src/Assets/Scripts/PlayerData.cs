@@ -943,7 +943,7 @@ public static class PlayerData
 	public static event System.Action<int> OnEnergyChanged;
 	public static int energy {
 		get {
-			return PlayerPrefs.HasKey("energy") ? int.Parse(Decrypt(PlayerPrefs.GetString("energy"))) : 5;
+			return PlayerPrefs.HasKey("energy") ? int.Parse(Decrypt(PlayerPrefs.GetString("energy"))) : EnergyController.MaxEnergy;
 		}
 		set {
 			PlayerPrefs.SetString("energy", Encrypt(value.ToString()));

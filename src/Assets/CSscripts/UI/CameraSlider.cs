@@ -8,8 +8,7 @@ public class CameraSlider : MonoBehaviour{
 	
     void Start(){
         if (scrollBar != null){
-            UIScrollBar.OnScrollBarChange onChange = new UIScrollBar.OnScrollBarChange(this.OnChange);
-            scrollBar.onChange += onChange;
+            scrollBar.onChange += OnChange;
 
             _oldValue = scrollBar.scrollValue;
         }

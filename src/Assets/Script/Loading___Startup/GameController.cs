@@ -575,7 +575,7 @@ public class GameController : MonoBehaviour {
         Hashtable cargo = Muneris.Muneris.GetCargo();
         if (cargo != null && cargo["Discount"] != null)
         {
-            Hashtable DisObj = ((Hashtable)((Hashtable)cargo)["Discount"]);
+            Hashtable DisObj = (Hashtable)cargo["Discount"];
             if (DisObj["buy1_get1"] != null && Convert.ToBoolean(DisObj["buy1_get1"]))
             {
                 haveDiscount = true;
@@ -771,8 +771,6 @@ public class GameController : MonoBehaviour {
             int _coinGroupBonus = _NormalCoinsCollected / 100;
             int _powerUpBonus = numPowerupsCollected;
             
-            int _score = _CurrentScore;
-
             _CurrentScore = _score_multiplier * ((_distance) + 5 * _coins + comboGetBonusScore[1] * _coinBonusLevel1 + comboGetBonusScore[2] * _coinBonusLevel2 + comboGetBonusScore[3] * _coinBonusLevel3 + 500 * _coinGroupBonus + 25 * _powerUpBonus);
         }
     }
@@ -877,7 +875,7 @@ public class GameController : MonoBehaviour {
             _coinValue = 3;
         if (playerController.magnetActive == true) 
         {
-            if (PowerupMagnet == 5) 
+            if (PowerupMagnet == StoreUtil.MaxPowerupLevel) 
             {
 					_coinValue *= 3;
             } 
@@ -1024,8 +1022,7 @@ public class GameController : MonoBehaviour {
         }
         if (powerupType == PowerupsController.PowerupType.Stamina) {
             Debug.LogWarning("added stamina: " + value);
-            float _tempstam = _currentStamina + value;
-            _CurrentStamina = Mathf.Clamp(_tempstam, _currentStamina, GlobalSettings.GetInstance().staminaPerGame);
+            _CurrentStamina = Mathf.Clamp(_currentStamina + value, _currentStamina, GlobalSettings.GetInstance().staminaPerGame);
         }
     }
 
@@ -1164,7 +1161,7 @@ public class GameController : MonoBehaviour {
         {
         	case GuiEvents.GuiEventType.AddEnergy: 
                     {
-                        if (PlayerData.energy <= 5) 
+                        if (PlayerData.energy <= EnergyController.MaxEnergy) 
                         {
                             MenuController.GetInstance().AddView(UIViewType.AddEnergy);
                         }
@@ -1526,7 +1523,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void SetGUIStates () {
-        if (!!playerController) {
+        if (playerController) {
             puMagnet.transform.gameObject.SetActive(playerController.magnetActive);
             puInvis.transform.gameObject.SetActive(playerController.isInvisible);
             puBoost.transform.gameObject.SetActive(playerController.isBoosting);
