@@ -99,7 +99,6 @@ public class GamePlayer
 	{
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || Quit) return;
-		string rest = w.Length > 2 ? string.Join(" ", w.Skip(2)) : null;
 		try {
 			switch (w[0]) {
 			case "wait": Step((int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / FrameTime)); break;

@@ -23,8 +23,7 @@ namespace UnityEngine {
 			GameObject go = original as GameObject;
 			Component component = original as Component;
 			if ((object)go == null && (object)component == null) {
-				Object copy = original.CloneAsset();
-				return copy;
+				return original.CloneAsset();
 			}
 			GameObject sourceRoot = (object)go != null ? go : component.m_GameObject;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceComparer.Instance);

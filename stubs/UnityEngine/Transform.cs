@@ -143,8 +143,7 @@ namespace UnityEngine {
 		}
 
 		internal Vector3 TransformPoint(Vector3 p) {
-			Vector3 world = rotation * Vector3.Scale(lossyScale, p) + position;
-			return world;
+			return rotation * Vector3.Scale(lossyScale, p) + position;
 		}
 
 		internal Vector3 InverseTransformPoint(Vector3 p) {
