@@ -238,7 +238,7 @@ public class DetailsTests
 		Assert.Equal(7, loaded.event_id);
 		Assert.Equal(2, loaded.shownCount);
 		Assert.Null(ESXMLSerializer.Deserialize<EventSave>("missing.xml"));
-		Assert.Equal("kitty", ESXMLSerializer.Deserialize2<EventUserData>("<EventUserData><user_name>kitty</user_name></EventUserData>").user_name);
+		Assert.Equal("kitty", ESXMLSerializer.DeserializeText<EventUserData>("<EventUserData><user_name>kitty</user_name></EventUserData>").user_name);
 
 		Rect r = ScreenHelper.screenRect(0.5f, 0.25f, 0.5f, 0.5f);
 		Assert.Equal(new[] { 400f, 120f, 400f, 240f }, new[] { r.x, r.y, r.width, r.height });

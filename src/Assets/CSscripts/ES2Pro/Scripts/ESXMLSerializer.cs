@@ -69,7 +69,7 @@ public class ESXMLSerializer
         }
     }
 
-    public static T Deserialize2<T>(string data)
+    public static T DeserializeText<T>(string data)
     {
         try
         {
